@@ -1,0 +1,16 @@
+namespace QUADATO.Harness.Common.LrsSystem
+{
+	/// <summary>
+	/// LRSOption.
+	/// </summary>
+	public enum LRSOption
+	{
+		/// <summary>
+		/// The members are numbered by position from 0.
+		/// </summary>
+		No,
+		Yes,
+		Break,
+		Yes_Break
+	}
+}

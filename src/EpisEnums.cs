@@ -394,7 +394,7 @@ namespace QUADATO.Harness.Common
     /// <summary>
     /// Unit used for numeric property value.
     /// </summary>
-    [QUADATO.Harness.Common.Persistence.SerializedClass("e_unit")]
+    [QUADATO.Harness.Common.Persistence.SerializedClassAttribute("e_unit")]
     public enum UNIT
     {
         /// <summary>

@@ -17,4 +17,11 @@ namespace QUADATO.Harness.Common.Autocheck
 
         bool Check(IAutocheckContext context);
     }
+
+    /// <summary>
+    /// What a check needs to know about the moment it runs; the trigger's caller provides it.
+    /// </summary>
+    public interface IAutocheckContext
+    {
+    }
 }

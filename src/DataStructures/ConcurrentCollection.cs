@@ -134,23 +134,29 @@ namespace QUADATO.Harness.Common.DataStructures
                 Monitor.Enter(_list);
             }
 
-            // Pending removals are applied while the list lock is held, so the walk never sees an
-            // item already passed to Remove.
-            CleanupRemoved();
-            foreach (var item in _list)
+            // The lock is held across every yield and released when the enumeration ends or is
+            // disposed, for example by a break out of a foreach, so callers must finish or dispose
+            // it on the same thread that started it; Add and Clear block until then.
+            try
             {
-                if (cancellationToken.IsCancellationRequested)
+                // Pending removals are applied while the list lock is held, so the walk never sees
+                // an item already passed to Remove.
+                CleanupRemoved();
+                foreach (var item in _list)
                 {
-                    break;
+                    if (cancellationToken.IsCancellationRequested)
+                    {
+                        break;
+                    }
+                    yield return item;
                 }
-                yield return item;
-            }
 
-            CleanupRemoved();
-            // The lock is held across every yield and released only when enumeration reaches here,
-            // so callers must finish or dispose the enumeration on the same thread that started
-            // it; Add and Clear block until then.
-            Monitor.Exit(_list);
+                CleanupRemoved();
+            }
+            finally
+            {
+                Monitor.Exit(_list);
+            }
         }
 
         public IEnumerator<T> GetEnumerator()

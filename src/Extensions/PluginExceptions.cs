@@ -13,6 +13,7 @@ namespace QUADATO.Harness.Common.Extensions
         public PluginInterfaceNotFoundInDllException(List<string> plugins, string path) : base(path)
         {
             Plugins = plugins;
+            LogException();
         }
 
         internal override void LogException()
@@ -30,6 +31,7 @@ namespace QUADATO.Harness.Common.Extensions
     {
         public ApiDllNotLoadedException(string path) : base(path)
         {
+            LogException();
         }
 
         internal override void LogException()
@@ -49,6 +51,7 @@ namespace QUADATO.Harness.Common.Extensions
         public NotSupportedVersionException(string path, System.Version version) : base(path)
         {
             Version = version;
+            LogException();
         }
 
         internal override void LogException()
@@ -70,17 +73,13 @@ namespace QUADATO.Harness.Common.Extensions
         public string Path { get; set; }
 
         /// <summary>
-        /// Called during base construction, so implementations can rely only on members the base
-        /// has already set.
+        /// Called at the end of each derived constructor, once its own members are set.
         /// </summary>
         internal abstract void LogException();
 
         protected PluginLoaderBaseException(string path)
         {
             Path = path;
-            // This runs before the derived constructor body. Properties that subclass sets, such
-            // as Plugins or Version, are still unassigned here; only Path is set.
-            LogException();
         }
     }
 }

@@ -380,7 +380,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 				s = li.GetValue(property);
 				if (_TestMode && _TestModeInForm)
 				{
-					return _TestModeInfo.GetResultValue(s, defaultValue, li, ns, id, _items);
+					return _TestModeInfo.GetResultValue(s, defaultValue, li, ns, property, _items);
 				}
 
 				// A null value means the item has no text for this property; a whitespace-only
@@ -1024,7 +1024,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 				case LRSOption.Yes_Break:
 					{
 						LRSItem li = lni.GetItem(path);
-						ProcessExtenderProviders(ctrl, cmps, li);
+						ProcessExtenderProviders(ctrl, cmps, li, lni.Namespace);
 						// TextBox and ComboBox text is user data, not an interface label, so it is
 						// left untranslated.
 						if (ctrl.Text != "")
@@ -1046,21 +1046,21 @@ namespace QUADATO.Harness.Common.LrsSystem
 					break;
 			}
 		}
-		private void ProcessExtenderProviders(Control c, IEnumerable<Component> cmp, LRSItem li)
+		private void ProcessExtenderProviders(Control c, IEnumerable<Component> cmp, LRSItem li, string ns)
 		{
 			foreach (Component comp in cmp)
 			{
 				if (comp is ToolTip)
-					LoadToolTip(c, comp as ToolTip, li);
+					LoadToolTip(c, comp as ToolTip, li, ns);
 			}
 		}
 
-		private void LoadToolTip(Control ctrl, ToolTip tt, LRSItem li)
+		private void LoadToolTip(Control ctrl, ToolTip tt, LRSItem li, string ns)
 		{
 			string tts = tt.GetToolTip(ctrl);
 			if (tts != "")
 			{
-				tt.SetToolTip(ctrl, GetStrCoded(li, TOOLTIP, tts));
+				tt.SetToolTip(ctrl, GetStrCoded(li, TOOLTIP, tts, ns));
 			}
 		}
 

@@ -11,6 +11,10 @@ namespace QUADATO.Harness.Common.LrsSystem
 		No,
 		Yes,
 		Break,
-		Yes_Break
+		Yes_Break,
+		/// <summary>
+		/// The Break bit of Yes_Break; masking it out leaves the Yes part.
+		/// </summary>
+		PrimitiveBreak = Break
 	}
 }

@@ -89,7 +89,7 @@ namespace QUADATO.Harness.Common.LrsSystem
         public LRSOption IsLrsable(IComponent c)
         {
             if (c == null)
-                return Actions.LRSOption.Yes;
+                return LRSOption.Yes;
             else
                 if (CanExtend(c))
                     return GetLRSable(c);
@@ -118,12 +118,12 @@ namespace QUADATO.Harness.Common.LrsSystem
             if (!_vals.ContainsKey(ctr))
             {
                 if (_InitEnded)
-                    return Actions.LRSOption.Break;
+                    return LRSOption.Break;
                 else
                     if (ctr is ComboBox || ctr is TextBox)
-                        return Actions.LRSOption.Break;
+                        return LRSOption.Break;
                     else
-                        return Actions.LRSOption.Yes;
+                        return LRSOption.Yes;
             }
             else
                 return _vals[ctr];

@@ -273,7 +273,8 @@ namespace QUADATO.Harness.Common.Messaging
             OK_CANCEL,
             YES_NO,
             YES_NO_CANCEL,
-            ABORT_RETRY_IGNORE
+            ABORT_RETRY_IGNORE,
+            RETRY_CANCEL
         }
 
         public enum Type

@@ -30,7 +30,7 @@ namespace QUADATO.Harness.Common.Persistence
 
         public Type GetTypeForMissingField(string name)
         {
-            return this.TryGetRemovedFieldInfo(name).SerializedType;
+            return this.TryGetRemovedFieldInfo(name)?.SerializedType;
         }
 
         private RemovedSerializedFieldInfo TryGetRemovedFieldInfo(string name)

@@ -23,6 +23,14 @@ namespace QUADATO.Harness.Common.Persistence
     }
 
     /// <summary>
+    /// Stands in for a removed class: every tag read for it is one of its handler's removed
+    /// fields.
+    /// </summary>
+    public interface IWithRemovedFieldsGhost : IWithRemovedFields
+    {
+    }
+
+    /// <summary>
     /// Receives the values of fields that were removed or are missing when older data is read.
     /// </summary>
     public interface IVersionDeserializer

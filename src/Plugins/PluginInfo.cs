@@ -5,7 +5,7 @@ using System;
 
 namespace QUADATO.Harness.Common.Plugins
 {
-    [Serializable] [SerializedClass("plgsinfo")]
+    [Serializable] [SerializedClassAttribute("plgsinfo")]
     [System.Diagnostics.DebuggerDisplay("{DebuggerDisplay}")]
     public class PluginInfo : ICloneable, IDebuggerDisplayable
     {

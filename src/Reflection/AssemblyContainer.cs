@@ -74,7 +74,7 @@ namespace QUADATO.Harness.Common.Reflection
             // A null comparer or base type contributes no types, rather than throwing.
             if (comp == null || comp.BaseType == null)
                 return Enumerable.Empty<Type>();
-            else if (comp.MatchType == MatchType.ExactTypeOnly)
+            else if (comp.MatchType == MatchType.ExactType)
                 return new[] { comp.BaseType };
             else
                 return comp.BaseType.GetDerivedTypes().Prepend(comp.BaseType);
@@ -168,7 +168,7 @@ namespace QUADATO.Harness.Common.Reflection
 
         private bool MatchLegacy(Type type)
         {
-            if (_matchType == MatchType.ExactTypeOnly) return (type == _t);
+            if (_matchType == MatchType.ExactType) return (type == _t);
             return (type == _t || type.IsSubclassOf(_t) || type.GetInterfaces().Contains(_t));
         }
 

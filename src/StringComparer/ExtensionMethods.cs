@@ -141,9 +141,9 @@ namespace QUADATO.Harness.Common.StringComparer
 				Match loMatch = poMatches[i];
 				var lnIdxRight = loMatch.Index + loMatch.Length - 1;
 				// Matches are assumed to be in index order, so the first match past the right
-				// bound ends the scan. Note that a match ending exactly on the bound stops the
-				// count when pbMayEndAtLast is true.
-				if ((lnIdxRight > pnRightIndex) || ((lnIdxRight == pnRightIndex) && (pbMayEndAtLast != false)))
+				// bound ends the scan; a match ending exactly on the bound ends it too unless
+				// pbMayEndAtLast is true.
+				if ((lnIdxRight > pnRightIndex) || ((lnIdxRight == pnRightIndex) && (pbMayEndAtLast == false)))
 				{
 					break;
 				}

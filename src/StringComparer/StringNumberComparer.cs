@@ -35,10 +35,9 @@ namespace QUADATO.Harness.Common.StringComparer
 
     public int Compare(string X, string Y)
     {
-      // Parses with the current thread culture, not Culture; unparsable input throws
-      // FormatException.
-      double x = double.Parse(X);
-      double y = double.Parse(Y);
+      // Parses with Culture; unparsable input throws FormatException.
+      double x = ParseNumber(X);
+      double y = ParseNumber(Y);
 
       // NaN is neither greater nor smaller, so it compares equal to everything.
       return ((x > y) ? 1 : ((y > x) ? -1 : 0));

@@ -122,11 +122,11 @@ namespace QUADATO.Harness.Common.StringComparer
 
           // Converts to 24 hours: 12 AM becomes 0, and PM adds 12 below 12, so "3:05 PM" gives
           // 15,5,0.
-          if ((GetRegexAM(Culture).Matches(Time).Count > 0) && (res[0] == 12))
+          if ((Culture.DateTimeFormat.AMDesignator.Length > 0) && (GetRegexAM(Culture).Matches(Time).Count > 0) && (res[0] == 12))
           {
             res[0] -= 12;
           }
-          else if ((GetRegexPM(Culture).Matches(Time).Count > 0) && (res[0] < 12))
+          else if ((Culture.DateTimeFormat.PMDesignator.Length > 0) && (GetRegexPM(Culture).Matches(Time).Count > 0) && (res[0] < 12))
           {
             res[0] += 12;
           }
@@ -159,7 +159,7 @@ namespace QUADATO.Harness.Common.StringComparer
       if (_StatRegexAMs.ContainsKey(Culture.Name) == false)
       {
         // The designator becomes a regex pattern unescaped, so regex characters in it change the
-        // match; an empty designator matches any text.
+        // match; an empty designator would match any text, so ParseTimeManual skips it.
         Regex oRegex = new Regex("(?i)" + Culture.DateTimeFormat.AMDesignator.ToUpper(), RegexOptions.Compiled);
         _StatRegexAMs.Add(Culture.Name, oRegex);
       }

@@ -17,7 +17,7 @@ namespace QUADATO.Harness.Common.Utils
         /// </summary>
         public int Compare(T x, T y)
         {
-            int result = -1;
+            int result = 0;
             foreach( var comparer in _comparers)
             {
                 result = comparer.Compare(x, y);

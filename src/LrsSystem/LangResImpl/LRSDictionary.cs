@@ -32,7 +32,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
 
             public int GetHashCode(string obj)
             {
-                return LRS.CaseSensitive ? obj.GetHashCode() : StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj);
+                return LRS.CaseSensitive ? obj.GetHashCode() : System.StringComparer.InvariantCultureIgnoreCase.GetHashCode(obj);
             }
         }
         #endregion

@@ -327,7 +327,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
                     {
                         object objToView = GetObjectToView(destItem, defItem, newRi, skipEmpty);
                         if (objToView != null)
-                            SetValueToPropInfo(propInfo, ri.PropObject, objToView, subIndex);
+                            SetValueToPropInfo(propInfo, newRi.PropObject, objToView, subIndex);
                     }
                 }
                 if (errMessage != null)

@@ -66,12 +66,13 @@ namespace QUADATO.Harness.Common.Persistence.Serialization
                 return Tuple.Create<T1, T2, T3, T4, T5, T6, T7>((T1)items[0], (T2)items[1], (T3)items[2], (T4)items[3], (T5)items[4], (T6)items[5], (T7)items[6]);
         }
 
-        private static Tuple<T1, T2, T3, T4, T5, T6, T7, Tuple<TRest>> MakeTuple8<T1, T2, T3, T4, T5, T6, T7, TRest>(params object[] items)
+        private static Tuple<T1, T2, T3, T4, T5, T6, T7, TRest> MakeTuple8<T1, T2, T3, T4, T5, T6, T7, TRest>(params object[] items)
         {
+            // The eighth item is already the Rest tuple, so it is not wrapped again.
             if (items == null || items.Length != 8)
                 throw new ArgumentException("Number of item values is not of expected count.");
             else
-                return Tuple.Create<T1, T2, T3, T4, T5, T6, T7, TRest>((T1)items[0], (T2)items[1], (T3)items[2], (T4)items[3], (T5)items[4], (T6)items[5], (T7)items[6], (TRest)items[7]);
+                return new Tuple<T1, T2, T3, T4, T5, T6, T7, TRest>((T1)items[0], (T2)items[1], (T3)items[2], (T4)items[3], (T5)items[4], (T6)items[5], (T7)items[6], (TRest)items[7]);
         }
 
         private static Type GetTupleType(int numberOfGenericParameters)

@@ -3,6 +3,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 	using System;
 	using System.Collections;
 	using System.IO;
+	using System.Linq;
 	using System.Runtime.Serialization;
 	using System.Runtime.InteropServices;
     using QUADATO.Harness.Common.Exceptions;
@@ -169,18 +170,21 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 			else if (objectData != null)
 			{
 				// Hash and TableHash are special cases for List because attributes and elements need to be handled
-				if (mode == SerializeMode.Hash || mode == SerializeMode.MemberTable)
+				if (mode == SerializeMode.KeyedList || mode == SerializeMode.MemberTable)
 				{
 					IDictionary keyValuePairs = (IDictionary)objectData;
 
 					_binaryWriter.Write(tag);
-					// The entry count is followed by alternating key and value records. Null keys
-					// or values write nothing and would shift the pairs on load.
-					_binaryWriter.Write(keyValuePairs.Count);
+					// The entry count is followed by alternating key and value records. An entry
+					// with a null value writes nothing, so the count leaves it out.
+					_binaryWriter.Write(keyValuePairs.Values.Cast<object>().Count(value => value != null));
 					foreach (DictionaryEntry item in keyValuePairs)
 					{
-						SaveObject(null, item.Key);
-						SaveObject(null, item.Value);
+						if (item.Value != null)
+						{
+							SaveObject(null, item.Key);
+							SaveObject(null, item.Value);
+						}
 					}
 				}
 				else if (mode == SerializeMode.OwnSerialize)
@@ -233,8 +237,8 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 						custSerializable.BeforeSerialize();
 					}
 
-					// The count includes null items, but null items write no record.
-					_binaryWriter.Write(list.Count);
+					// Null items write no record, so the count leaves them out.
+					_binaryWriter.Write(list.Cast<object>().Count(item => item != null));
 					for (int i = 0; i < list.Count; i++)
 					{
 						if(list[i] != null)

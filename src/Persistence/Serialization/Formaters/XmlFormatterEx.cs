@@ -12,7 +12,6 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
 	using System.Text.RegularExpressions;
     using QUADATO.Harness.Common.Exceptions;
     using QUADATO.Harness.Common.Extensions;
-    using QUADATO.Harness.Common.Persistence.Attributes.Clear;
     using QUADATO.Harness.Common.Persistence.Reflection;
     using QUADATO.Harness.Common.Persistence.Serialization.SpecialID;
 
@@ -602,14 +601,14 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
 
             else if (objectData != null)
             {
-                if (mode == SerializeMode.Hash || mode == SerializeMode.MemberTable)
+                if (mode == SerializeMode.KeyedList || mode == SerializeMode.MemberTable)
                 {
                     IDictionary keyValuePairs = (IDictionary)objectData;
                     WriteStartElement(tag, xmlns);
 
                     // Hash entries are written as alternating key and value elements. GetObject's
                     // KeyedList branch reads them back in pairs.
-                    if (mode == SerializeMode.Hash)
+                    if (mode == SerializeMode.KeyedList)
                     {
                         TupleFactory tf = new TupleFactory();
                         foreach (DictionaryEntry item in keyValuePairs)

@@ -1,0 +1,242 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using System.Xml;
+using ICSharpCode.SharpZipLib.Zip;
+using QUADATO.Harness.Common.Exceptions;
+using QUADATO.Harness.Common.LrsSystem;
+using QUADATO.Harness.Common.LrsSystem.LangResImpl;
+using Xunit;
+using Action = QUADATO.Harness.Common.Actions.Action;
+
+namespace QUADATO.Harness.Common.Tests
+{
+    /// <summary>
+    /// A form as the designer writes it: every translatable component registered with its LangRes,
+    /// which loads the texts when initialisation ends.
+    /// </summary>
+    internal class OrderForm : Form
+    {
+        public readonly Button Ok = new Button { Name = "ok", Text = "OK" };
+        public readonly ListView List = new ListView { Name = "list" };
+        public readonly ColumnHeader Column = new ColumnHeader { Text = "Name" };
+        public readonly Action Save = new Action { Name = "save", Text = "Save" };
+        public readonly ToolTip Tips;
+        public readonly LangRes Res;
+        private readonly Container _components = new Container();
+
+        public OrderForm(string ns, bool callInEndInit = true)
+        {
+            Tips = new ToolTip(_components);
+            Res = new LangRes(_components) { CallInEndInit = callInEndInit };
+            ((ISupportInitialize)Res).BeginInit();
+            Text = "Order";
+            List.Columns.Add(Column);
+            Controls.Add(Ok);
+            Controls.Add(List);
+            Tips.SetToolTip(Ok, "Accept");
+            foreach (var component in new IComponent[] { this, Ok, List, Column, Tips, Save })
+            {
+                Res.SetLRSable(component, LRSOption.Yes);
+            }
+            Res.Namespace = ns;
+            Res.Parent = this;
+            ((ISupportInitialize)Res).EndInit();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            _components.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    public class FailedToOpenException : MultiLangException
+    {
+        public FailedToOpenException(string details) : base(details) { }
+    }
+
+    public class LanguageResourceTests
+    {
+        private static readonly string LibraryFolder = Path.GetDirectoryName(typeof(LRS).Assembly.Location);
+
+        /// <summary>
+        /// A new LRS reads the files next to the library, as the shared instance did when it was
+        /// created.
+        /// </summary>
+        private static LRS NewLrs() => (LRS)Activator.CreateInstance(typeof(LRS), true);
+
+        [Fact]
+        public void LRS_TranslatesByNamespaceKeyAndLanguage()
+        {
+            var zipPath = Path.Combine(LibraryFolder, "resources.lrs");
+            using (var zip = new ZipOutputStream(File.Create(zipPath)))
+            {
+                foreach (var language in new[] { "en-US", "de-DE" })
+                {
+                    zip.PutNextEntry(new ZipEntry("ZipTexts-STRINGS_" + language + ".xml"));
+                    var bytes = Encoding.UTF8.GetBytes(Translations.Xml(("open", "Open", "Öffnen"), ("Finish.Glossy", "glossy", "glänzend")));
+                    zip.Write(bytes, 0, bytes.Length);
+                }
+            }
+            try
+            {
+                var lrs = NewLrs();
+                Assert.Equal("Open", lrs["ZipTexts", "open", "?"]);
+                Assert.Equal("Öffnen", lrs["ZipTexts", "open", "?", Language.German]);
+                Assert.Equal("fallback", lrs["ZipTexts", "missing", "fallback"]);
+                Assert.Equal("glossy", lrs.GetEnum("ZipTexts", Finish.Glossy));
+                Assert.Equal("#Matte", lrs.GetEnum("ZipTexts", Finish.Matte));
+                Assert.Equal("CTRL+SHIFT+F5", lrs.ShortCut(Keys.Control | Keys.Shift | Keys.F5));
+
+                var document = new XmlDocument();
+                document.LoadXml("<XmlTexts-STRINGS>" + Translations.Xml(("close", "Close", "Schließen")) + "</XmlTexts-STRINGS>");
+                lrs.AddProvider(new XMLElementProvider(document.DocumentElement));
+                lrs.Language = Language.German;
+                Assert.Equal("Schließen", lrs["XmlTexts", "close", "?"]);
+                Assert.Equal("Öffnen", lrs["ZipTexts", "open", "?"]);
+            }
+            finally
+            {
+                File.Delete(zipPath);
+            }
+        }
+
+        [Fact]
+        public void LangRes_TranslatesAFormsTextsToolTipsAndRecipeProperties()
+        {
+            Translations.Add("FormTexts",
+                ("OrderForm", "Purchase order", "Bestellung"),
+                ("OrderForm.ok", "Confirm", "Bestätigen"),
+                ("OrderForm.ok#ToolTip", "Accept the order", "Bestellung annehmen"),
+                ("OrderForm.list#Columns[0].Text", "Part", "Teil"),
+                ("OrderForm.save", "Store", "Speichern"));
+            using (var form = new OrderForm("FormTexts"))
+            {
+                Assert.Equal("Purchase order", form.Text);
+                Assert.Equal("Confirm", form.Ok.Text);
+                Assert.Equal("Accept the order", form.Tips.GetToolTip(form.Ok));
+                Assert.Equal("Part", form.Column.Text);
+                Assert.Equal("Store", form.Save.Text);
+            }
+        }
+
+        [Fact]
+        public void RecipePathEndingInAKeyedIndex_SetsTheIndexedItems()
+        {
+            Recipe.DefaultRecipe.MergeWith(Recipe.Load(
+                "<Recipe xmlns='QUADATO.Harness.Core.LangRes.Recipe'><Step ClassName='" + typeof(LinesControl).FullName +
+                "'><Definition>Lines[Length]</Definition></Step></Recipe>"));
+            Translations.Add("LinesTexts", ("LinesForm.lines#Lines[1]", "one", "eins"), ("LinesForm.lines#Lines[2]", "two", "zwei"));
+            using (var form = new LinesForm())
+            {
+                Assert.Equal(new[] { "x", "one", "two" }, form.Lines.Lines);
+            }
+        }
+
+        /// <summary>
+        /// A list enumerated through a snapshot, so its items may be set while it is walked.
+        /// </summary>
+        internal class TextList : System.Collections.Generic.IEnumerable<string>
+        {
+            private readonly string[] _items = { "x", "a", "bb" };
+            public string this[int index] { get => _items[index]; set => _items[index] = value; }
+            public System.Collections.Generic.IEnumerator<string> GetEnumerator() => ((System.Collections.Generic.IEnumerable<string>)_items.ToArray()).GetEnumerator();
+            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        }
+
+        internal class LinesControl : Control
+        {
+            public TextList Lines { get; } = new TextList();
+        }
+
+        internal class LinesForm : Form
+        {
+            public readonly LinesControl Lines = new LinesControl { Name = "lines" };
+            private readonly Container _components = new Container();
+
+            public LinesForm()
+            {
+                var res = new LangRes(_components);
+                ((ISupportInitialize)res).BeginInit();
+                Controls.Add(Lines);
+                res.SetLRSable(this, LRSOption.Yes);
+                res.SetLRSable(Lines, LRSOption.Yes);
+                res.Namespace = "LinesTexts";
+                res.Parent = this;
+                ((ISupportInitialize)res).EndInit();
+            }
+        }
+
+        [Fact]
+        public void DebugProvider_InSaveMode_WritesTheCollectedTextsAndReadsThemBack()
+        {
+            // The solution folder sol holds the project folder bin; the saved texts go to sol/LRS,
+            // which a provider started one level higher reads as a project's LRS folder.
+            var root = Path.Combine(Path.GetTempPath(), "lrs-save-" + Guid.NewGuid().ToString("N"));
+            var start = Path.Combine(root, "sol", "bin");
+            Directory.CreateDirectory(start);
+            var lrs = LRS.Instance;
+            CommonFlags.DEBUG = true;
+            try
+            {
+                lrs.ClearProviders();
+                lrs.AddProvider(new DebugProvider(start));
+                lrs.SAVEMODE = true;
+                Assert.Equal("@Hello", lrs["SaveTexts", "greeting", "Hello"]);
+                lrs.Save();
+
+                var items = new DebugProvider(Path.Combine(root, "sol")).LoadNamespace(LRS.GetStringNS("SaveTexts"), Language.English).ToList();
+                Assert.Equal("@Hello", Assert.Single(items, i => i.ID == "greeting").Value);
+            }
+            finally
+            {
+                lrs.SAVEMODE = false;
+                CommonFlags.DEBUG = false;
+                lrs.ClearProviders();
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void TestMode_FromLrsmagicIni_ShowsInTheFormsTexts()
+        {
+            Assert.NotNull(LRS.Instance);
+            var ini = Path.Combine(LibraryFolder, "lrsmagic.ini");
+            File.WriteAllLines(ini, new[] { "# mode, then language", "Longest", ((int)Language.English).ToString() });
+            try
+            {
+                var lrs = NewLrs();
+                Assert.True(lrs.TestMode);
+                lrs.AddProvider(new ResourceProvider(new[] { "TestModeTexts" }, new[] { Translations.Xml(
+                    ("OrderForm.ok", "Confirm", "Bestätigen"),
+                    ("OrderForm.save", "Save", "Speichern unter")) }));
+                using (var form = new OrderForm("TestModeTexts", false))
+                {
+                    lrs.Load(form.Res);
+                    Assert.Equal("Bestätigen", form.Ok.Text);
+                    Assert.Equal("Speichern unter", form.Save.Text);
+                }
+            }
+            finally
+            {
+                File.Delete(ini);
+                typeof(LRS).GetField("_TestMode", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            }
+        }
+
+        [Fact]
+        public void ExceptionMessagesAndDisplayNames_ComeFromLRS()
+        {
+            Translations.AddStrings("Exceptions", (nameof(FailedToOpenException), "The file could not be opened", "Datei nicht geöffnet"));
+            Translations.AddStrings("Props", ("weight", "Weight", "Gewicht"));
+            Assert.Equal("The file could not be opened [a.txt]", new FailedToOpenException("a.txt").Message);
+            Assert.Equal("Weight", new LRSedAttribute("Props", "weight").DisplayName);
+            Assert.Equal("height", new LRSedAttribute("Props", "height").DisplayName);
+        }
+    }
+}

@@ -57,7 +57,10 @@ namespace QUADATO.Harness.Common.Tests
 
     public class FailedToOpenException : MultiLangException
     {
-        public FailedToOpenException(string details) : base(details) { }
+        public FailedToOpenException(string details) : base(details)
+        {
+            _lrsNamespace = "OpenErrors";
+        }
     }
 
     public class LanguageResourceTests
@@ -232,7 +235,7 @@ namespace QUADATO.Harness.Common.Tests
         [Fact]
         public void ExceptionMessagesAndDisplayNames_ComeFromLRS()
         {
-            Translations.AddStrings("Exceptions", (nameof(FailedToOpenException), "The file could not be opened", "Datei nicht geöffnet"));
+            Translations.AddStrings("OpenErrors", (nameof(FailedToOpenException), "The file could not be opened", "Datei nicht geöffnet"));
             Translations.AddStrings("Props", ("weight", "Weight", "Gewicht"));
             Assert.Equal("The file could not be opened [a.txt]", new FailedToOpenException("a.txt").Message);
             Assert.Equal("Weight", new LRSedAttribute("Props", "weight").DisplayName);

@@ -15,7 +15,7 @@ namespace QUADATO.Harness.Common.Tests
         private class Collector<T> : TraceListener<T> where T : struct
         {
             public readonly List<string> Lines = new List<string>();
-            public T? Activity;
+            public T? Activity { get; private set; }
 
             public override void TraceInfo(TraceEventCache eventCache, string source, T? activityInfo, System.Diagnostics.TraceEventType eventType, IEnumerable<T> infos)
             {

@@ -15,7 +15,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
         protected XmlReader xr;
         protected XmlWriter xw;
         protected ClassSerializationInfoCollection classDefs;
-        protected string defaultListKeyAttrib = "key";
+        protected string defaultListKeyAttrib = "listKey";
 
         /// <summary>
         /// The object whose members are being written.

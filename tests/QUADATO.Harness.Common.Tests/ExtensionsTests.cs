@@ -54,9 +54,9 @@ namespace QUADATO.Harness.Common.Tests
             handler.Fire(this, "Length");
             Assert.Equal("Length", changed);
             int disposed = 0;
-            var first = new Form();
+            var first = new Component();
             first.Disposed += (s, e) => disposed++;
-            var second = new Form();
+            var second = new Component();
             second.Disposed += (s, e) => disposed++;
             first.WithDisposable(second).Dispose();
             Assert.Equal(2, disposed);

@@ -64,7 +64,7 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
             {
                 foreach (var member in t.GetFields(flags).Cast<MemberInfo>().Concat(t.GetProperties(flags)))
                 {
-                    var attribute = member.GetCustomAttribute<SerializedAttribute>();
+                    var attribute = member.GetCustomAttribute<SerializedAttribute>(false);
                     if (attribute != null)
                     {
                         yield return new MemberSerializationInfo(member, attribute);

@@ -109,6 +109,8 @@ namespace QUADATO.Harness.Common
 		{
 			base.Dispose(disposing);
 			_cancel.Cancel();
+			// Stopping the listener ends the pending accept, so no client connects after Dispose.
+			_listener?.Stop();
 		}
 		private TcpListener StartTcpListener(short port)
 		{

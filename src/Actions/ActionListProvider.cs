@@ -556,16 +556,15 @@ namespace QUADATO.Harness.Common.Actions
 				{
 					this.RemoveExecuteTarget(action, ic);
 
-					this._setEventMethod(ic, action, action.ExecuteHandlers, true);
+					this._setEventMethod(ic, action, action.OnExec, true);
 				}
 			}
 		}
 
 		internal void RemoveExecuteTarget(Action action, IComponent component)
 		{
-			// Only the first handler is unhooked, while attaching uses the combined delegate.
-			EventHandler eh = (EventHandler)action.ExecuteHandlers?.GetInvocationList()
-				.FirstOrDefault();
+			// The items are wired to OnExec, which runs every handler of the action.
+			EventHandler eh = action.OnExec;
 			if(this._actionComponentsDict.ContainsKey(action))
 			{
 				if(this._actionComponentsDict[action].Contains(component))

@@ -173,11 +173,15 @@ namespace QUADATO.Harness.Common.Asynchronous
             // We're expecting the result to be an instance variable of this class
             if (asyncResult as AsyncResult<TResult> == this)
             {
-                // The finally signals completion even if the function throws, so a waiting
-                // EndOperation returns, with Result left at default(TResult).
+                // An exception from the function is dropped here, on the pool thread, and completion
+                // is still signalled, so a waiting EndOperation returns, with Result left at
+                // default(TResult).
                 try
                 {
                     this.workFunction.ComputerResult();
+                }
+                catch (Exception)
+                {
                 }
                 finally
                 {
@@ -302,6 +306,9 @@ namespace QUADATO.Harness.Common.Asynchronous
                 try
                 {
                     this.workFunction.ComputerResult();
+                }
+                catch (Exception)
+                {
                 }
                 finally
                 {

@@ -180,7 +180,7 @@ namespace QUADATO.Harness.Common.DataStructures
             // Only the first value of the key is returned; a stored null or default value reports
             // false.
             value = valueList.EmptyIfNull().FirstOrDefault();
-            return value != null;
+            return !EqualityComparer<TTarget>.Default.Equals(value, default(TTarget));
         }
 
         public TTarget this[TSource key]
@@ -189,7 +189,7 @@ namespace QUADATO.Harness.Common.DataStructures
             {
                 var result = _dictionary.TryGet(key).EmptyIfNull().FirstOrDefault();
 
-                if (result != null)
+                if (!EqualityComparer<TTarget>.Default.Equals(result, default(TTarget)))
                 {
                     return result;
                 }

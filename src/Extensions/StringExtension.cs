@@ -216,6 +216,10 @@ namespace QUADATO.Harness.Common.Extensions
             {
                 return text;
             }
+            if (text.Length <= maxLength)
+            {
+                return text;
+            }
             // Room for the ellipsis is taken from the limit: "abcdef" with limit 5 and "..." gives
             // "ab...".
             maxLength = maxLength - (ellipsisCharacter?.Length).GetValueOrDefault();

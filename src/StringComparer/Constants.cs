@@ -63,7 +63,7 @@ namespace QUADATO.Harness.Common.StringComparer
 		/// Characters escaped by ToRegexString when a single char is used as a literal in a
 		/// pattern.
 		/// </summary>
-		private static char[] _RegexCharsToEscape = new char[] { '.', '$', '^', '{', '[', '(', '|', ')', '*', '+', '?', '\\' };
+		private static char[] _RegexCharsToEscape = new char[] { '.', '$', '^', '{', '[', '(', '|', ')', '*', '+', '?', '\\', '-', ']' };
 		private static char[] _CharsCommaPeriod = new char[] { ',', '.' };
 		/// <summary>
 		/// Fixed en-US culture for parsing that must not depend on the user's settings.

@@ -81,11 +81,17 @@ namespace QUADATO.Harness.Common.Threading
 
         public InstanceLock(string instanceHash)
         {
-            // Asks for initial ownership, then confirms it with a zero-timeout wait. That wait
-            // returns true only when this process may own the mutex, including when it is
-            // abandoned.
-            instanceMutex = new Mutex(true, instanceHash);
-            FirstInstance = instanceMutex.WaitOne(TimeSpan.Zero, true);
+            // Takes ownership with a zero-timeout wait. That wait returns true only when this
+            // process may own the mutex, including when it is abandoned.
+            instanceMutex = new Mutex(false, instanceHash);
+            try
+            {
+                FirstInstance = instanceMutex.WaitOne(TimeSpan.Zero, true);
+            }
+            catch (AbandonedMutexException)
+            {
+                FirstInstance = true;
+            }
         }
 
         public void Dispose()

@@ -127,7 +127,7 @@ namespace QUADATO.Harness.Common.Utils
                 Tuple<Version, string, string> p
             ) =>
             {
-              // A lower index means higher priority. Equal variants compare as 0.
+              // A lower index means higher priority. Equal variants keep the version order.
               var variantPriorityIndexO = SupportedVariants.IndexOf(o.Item3);
               var variantPriorityIndexP = SupportedVariants.IndexOf(p.Item3);
               if (variantPriorityIndexO > variantPriorityIndexP)
@@ -140,7 +140,7 @@ namespace QUADATO.Harness.Common.Utils
               }
               else
               {
-                  return 0;
+                  return o.Item1.CompareTo(p.Item1);
               }
             });
         }

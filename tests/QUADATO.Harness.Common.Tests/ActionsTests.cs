@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using QUADATO.Harness.Common.Actions;
 using QUADATO.Harness.Common.Extensions;
@@ -58,6 +59,33 @@ namespace QUADATO.Harness.Common.Tests
                 ActionMappedKeyProvider.SetKey("file.open", Keys.Control | Keys.O);
                 var open = new Action("open", "Open", provider) { MappedAction = "file.open" };
                 Assert.Equal(Keys.Control | Keys.O, open.ShortCut);
+            }
+        }
+
+        [Fact]
+        public void Action_ClickRunsEachHandlerOnceAndNoRemovedOne()
+        {
+            using (var form = new Form())
+            using (var provider = new ActionListProvider())
+            {
+                var button = new Button();
+                form.Controls.Add(button);
+                var open = new Action("open", "Open", provider);
+                provider.SetAction(button, open);
+                form.Show();
+
+                var calls = new List<string>();
+                EventHandler second = (s, e) => calls.Add("open2");
+                open.Execute += (s, e) => calls.Add("open");
+                open.Execute += second;
+                open.Execute += (s, e) => calls.Add("open3");
+                button.PerformClick();
+                Assert.Equal(new[] { "open", "open2", "open3" }, calls);
+
+                calls.Clear();
+                open.Execute -= second;
+                button.PerformClick();
+                Assert.Equal(new[] { "open", "open3" }, calls);
             }
         }
     }

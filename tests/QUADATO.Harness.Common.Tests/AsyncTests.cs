@@ -1,4 +1,8 @@
 using System;
+using System.CodeDom.Compiler;
+using System.Diagnostics;
+using System.IO;
+using Microsoft.CSharp;
 using QUADATO.Harness.Common.Asynchronous;
 using Xunit;
 
@@ -44,6 +48,38 @@ namespace QUADATO.Harness.Common.Tests
             var threeArgs = new AsyncExecution<int, int, int, int>((a, b, c, cb, st) => AsyncResult<int>.BeginOperation(cb, st, () => a * b * c), 2, 3, 4, AsyncResult<int>.EndOperation);
             Assert.Equal(24, AsyncExecutor.RunOne(threeArgs));
             Assert.Equal(7, AsyncExecutor.RunOne<int>(done => done(7)));
+        }
+
+        [Fact]
+        public void AsyncResult_WorkThatThrows_CompletesWithTheDefaultResultAndTheProcessGoesOn()
+        {
+            // The test host outlives an exception on a pool thread, a caller's process does not:
+            // the work runs in a program of its own.
+            var library = typeof(AsyncResult).Assembly.Location;
+            var exe = Path.Combine(Path.GetDirectoryName(library), "asyncfail-" + Guid.NewGuid().ToString("N") + ".exe");
+            var options = new CompilerParameters(new[] { "System.dll", library }, exe) { GenerateExecutable = true };
+            var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(options, @"
+                using QUADATO.Harness.Common.Asynchronous;
+                static class Program
+                {
+                    static int Main()
+                    {
+                        var noArgument = AsyncResult<int>.BeginOperation(null, null, () => { throw new System.InvalidOperationException(); });
+                        var withArgument = AsyncResult<string, int>.BeginOperation(null, null, int.Parse, ""not a number"");
+                        int results = AsyncResult<int>.EndOperation(noArgument) + AsyncResult<string, int>.EndOperation(withArgument);
+                        System.Threading.Thread.Sleep(500);
+                        return results == 0 ? 42 : 1;
+                    }
+                }");
+            Assert.Empty(compiled.Errors);
+            var mono = Type.GetType("Mono.Runtime") != null;
+            var start = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\"" : "") { UseShellExecute = false };
+            using (var program = Process.Start(start))
+            {
+                Assert.True(program.WaitForExit(30000));
+                Assert.Equal(42, program.ExitCode);
+            }
+            File.Delete(exe);
         }
 
         [Fact]

@@ -35,6 +35,8 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Throws<ArgumentException>(() => map.Add("a", 1));
             Assert.True(map.Remove(new KeyValuePair<string, int>("a", 1)));
             Assert.Equal(2, map["a"]);
+            Assert.False(map.TryGetValue("unknown", out _));
+            Assert.Throws<ArgumentException>(() => map["unknown"]);
 
             var cache = new SimpleCache<string, string>();
             var kept = "kept";

@@ -27,6 +27,7 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal("a;b", new[] { "a", "b" }.Aggregate(";"));
             Assert.Equal("Har...", "Harness".Truncate(6, "..."));
             Assert.Equal("Harness", "Harness".Truncate(10, "..."));
+            Assert.Equal("Harness", "Harness".Truncate(7, "..."));
             Assert.Equal("x=1", "x={0}".FormatMe(1));
 
             var shared = new StringBuilder("x");

@@ -26,6 +26,16 @@ namespace QUADATO.Harness.Common.Tests
         }
 
         [Fact]
+        public void TextOrdering_TakesRegexCharactersAsPlainSeparators()
+        {
+            var parts = new[] { "P1-10", "P1+5", "P1-2" };
+            var dashAndPoint = new[] { '-', '.' };
+            Assert.Equal(new[] { "P1+5", "P1-2", "P1-10" }, parts.OrderBy(s => s, SC.TextNumberComparer(CultureInfo.InvariantCulture, dashAndPoint, true, true)));
+            Assert.Equal(new[] { "P1+5", "P1-2", "P1-10" }, SC.SortTextNumber(parts, CultureInfo.InvariantCulture, dashAndPoint, true, true, false));
+            Assert.Equal(0, SC.TextNumberComparer(CultureInfo.InvariantCulture, new[] { ']' }, true, true).Compare("A1]5", "A1 5"));
+        }
+
+        [Fact]
         public void TypedOrdering_ParsesByTheGivenCulture()
         {
             var de = new CultureInfo("de-DE");

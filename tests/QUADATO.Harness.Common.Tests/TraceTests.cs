@@ -88,6 +88,15 @@ namespace QUADATO.Harness.Common.Tests
         }
 
         [Fact]
+        public void LogServer_RefusesClientsAfterDispose()
+        {
+            var server = new LogServer();
+            server.StartServer();
+            server.Dispose();
+            Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port).Close());
+        }
+
+        [Fact]
         public void Log_ReachesTraceListenersAndLogServerClients()
         {
             var cache = new CachingTraceListener();

@@ -174,6 +174,25 @@ namespace QUADATO.Harness.Common.Tests
         }
 
         [Fact]
+        public void PlatformUtils_KeepsTheVersionOrderWithinAVariant()
+        {
+            var list = Path.GetTempFileName();
+            var electric = Enumerable.Range(0, 20).Select(i => @"Electric P8|2.9." + i + @"|C:\Q\E\2.9." + i + @"\Bin").ToList();
+            File.WriteAllLines(list, electric.Concat(new[] { @"Fluid|2.9.3|C:\Q\F\2.9.3\Bin", @"Fluid|2.9.1|C:\Q\F\2.9.1\Bin" }).Reverse());
+            Environment.SetEnvironmentVariable("QUADATO_INSTALLATIONS", list);
+            try
+            {
+                var expected = Enumerable.Range(0, 20).Select(i => "2.9." + i).Concat(new[] { "2.9.1", "2.9.3" });
+                Assert.Equal(expected, PlatformUtils.GetQuadatoBinPaths().Select(p => p.Item1.ToString()));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("QUADATO_INSTALLATIONS", null);
+                File.Delete(list);
+            }
+        }
+
+        [Fact]
         public void SmallUtilities_KeepTheirRules()
         {
             var seen = new List<string>();
@@ -236,12 +255,23 @@ namespace QUADATO.Harness.Common.Tests
             using (var first = new InstanceLock(name))
             {
                 Assert.True(first.FirstInstance);
-                bool? secondIsFirst = null;
-                var other = new Thread(() => { using (var second = new InstanceLock(name)) secondIsFirst = second.FirstInstance; });
-                other.Start();
-                other.Join();
-                Assert.False(secondIsFirst);
+                Assert.False(OnOtherThread(() => new InstanceLock(name).FirstInstance));
             }
+            Assert.True(OnOtherThread(() => { using (var again = new InstanceLock(name)) return again.FirstInstance; }));
+            OnOtherThread(() => new InstanceLock(name).FirstInstance);
+            using (var afterAbandoned = new InstanceLock(name))
+            {
+                Assert.True(afterAbandoned.FirstInstance);
+            }
+        }
+
+        private static T OnOtherThread<T>(Func<T> work)
+        {
+            T result = default(T);
+            var thread = new Thread(() => result = work());
+            thread.Start();
+            thread.Join();
+            return result;
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Xml.Linq;
@@ -66,6 +67,15 @@ namespace QUADATO.Harness.Common.Tests
             this.AddRemovedField("note", typeof(string), value => Note = (string)value);
             this.AddRemovedField("size", typeof(string), null, value => Size = double.Parse((string)value) / 10);
         }
+    }
+
+    [SerializedClassAttribute("reading")]
+    public class Reading
+    {
+        [Serialized("a")] public int? A;
+        [Serialized("b")] public string B;
+        [Serialized("c")] public string C;
+        [Serialized("taken")] public DateTime Taken;
     }
 
     public class SerializationTests
@@ -145,6 +155,29 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal(graph.Eight, back.Eight);
         }
 
+        [Fact]
+        public void ValuesComeBackExactly()
+        {
+            var argb = Color.FromArgb(255, 16, 32, 48);
+            Assert.Equal(argb.ToArgb(), RoundTrip<Color>(new XmlFormatterEx(), argb, out _).ToArgb());
+            Assert.Equal(Color.Red, RoundTrip<Color>(new XmlFormatterEx(), Color.Red, out _));
+
+            var taken = new DateTime(2020, 5, 1, 12, 0, 7, 250);
+            Assert.Equal(taken, RoundTrip<Reading>(new XmlFormatterEx(), new Reading { Taken = taken }, out _).Taken);
+
+            var back = RoundTrip<Reading>(new BinFormatter(), new Reading { A = 5, C = "after", Taken = taken }, out _);
+            Assert.Equal(5, back.A);
+            Assert.Null(back.B);
+            Assert.Equal("after", back.C);
+        }
+
+        [Fact]
+        public void RegisterType_CanBeCalledAgain()
+        {
+            var first = ClassSerializationInfoCollection.Instance.RegisterType(typeof(Pair<string, Finish>));
+            Assert.Equal(first.TagName, ClassSerializationInfoCollection.Instance.RegisterType(typeof(Pair<string, Finish>)).TagName);
+        }
+
         private static Fitting ReadFitting(string xml)
         {
             using (var stream = new MemoryStream(Encoding.UTF8.GetBytes(xml)))
@@ -160,6 +193,18 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal("F1", fitting.Name);
             Assert.Equal("old", fitting.Note);
             Assert.Equal(12.5, fitting.Size);
+
+            // The same in binary: the text value is written by its own type, named in the tag.
+            using (var stream = new MemoryStream())
+            {
+                var writer = new BinaryWriter(stream);
+                writer.Write("fitting");
+                writer.Write(1);
+                writer.Write(ClassSerializationInfoCollection.Instance.GetClassInfo(typeof(string)).TagName + ":size");
+                writer.Write("125");
+                stream.Position = 0;
+                Assert.Equal(12.5, ((Fitting)new BinFormatter().Deserialize(stream)).Size);
+            }
         }
 
         [Fact]
@@ -171,24 +216,39 @@ namespace QUADATO.Harness.Common.Tests
 
         private class PrefixIDSerializer : ISpecialIDSerializer
         {
-            public string CreatePersistableID(string originValue, string propertyName, object container) => "P:" + originValue;
+            public readonly List<object> Containers = new List<object>();
+
+            public string CreatePersistableID(string originValue, string propertyName, object container)
+            {
+                Containers.Add(container);
+                return "P:" + originValue;
+            }
+
             public string RestoreRuntimeID(string value, string propertyName, object container) => value.Substring(2);
         }
 
         [Fact]
         public void SpecialIDMember_GoesThroughTheCurrentSerializer()
         {
-            SpecialIDSerializerManager.CurrentSerializer = new PrefixIDSerializer();
+            var serializer = new PrefixIDSerializer();
+            SpecialIDSerializerManager.CurrentSerializer = serializer;
             try
             {
-                var back = RoundTrip<PartAssembly>(new XmlFormatterEx(), new PartAssembly { Owner = "r7" }, out var xml);
+                var graph = new PartAssembly { Main = new Part { Name = "P1" }, Owner = "r7" };
+                var back = RoundTrip<PartAssembly>(new XmlFormatterEx(), graph, out var xml);
                 Assert.Equal("P:r7", XElement.Parse(xml).Element("owner").Value);
                 Assert.Equal("r7", back.Owner);
+                Assert.Same(graph, Assert.Single(serializer.Containers));
+
+                // The binary format translates nothing on save, so nothing is restored on load.
+                Assert.Equal("r7", RoundTrip<PartAssembly>(new BinFormatter(), graph, out _).Owner);
             }
             finally
             {
                 SpecialIDSerializerManager.CurrentSerializer = null;
             }
+            Assert.Equal("r7", RoundTrip<PartAssembly>(new XmlFormatterEx(), new PartAssembly { Owner = "r7" }, out _).Owner);
+            Assert.Equal("r7", RoundTrip<PartAssembly>(new BinFormatter(), new PartAssembly { Owner = "r7" }, out _).Owner);
         }
 
         [Fact]

@@ -138,9 +138,11 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
 
         /// <summary>
         /// A tag that is no member, or a value that no longer fits the member's type, goes to the
-        /// removed-field handler. A SpecialID member takes the runtime ID restored from the value.
+        /// removed-field handler. With restoreID, for a value that the save translated, a SpecialID
+        /// member takes the runtime ID restored from the value, or the value itself when nothing
+        /// restores it.
         /// </summary>
-        public void SetMemberValue(object obj, string name, object value)
+        public void SetMemberValue(object obj, string name, object value, bool restoreID = false)
         {
             var member = GetMemberInfo(name);
             var handler = (obj as IWithRemovedFields)?.RemovedFieldHandler;
@@ -149,9 +151,9 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
                 handler?.HandleMissingField(name, value);
                 return;
             }
-            if (member.SpecialIDSer)
+            if (restoreID && member.SpecialIDSer)
             {
-                value = SpecialIDSerializerManager.RestoreRuntimeID(value as string, name, obj);
+                value = SpecialIDSerializerManager.RestoreRuntimeID(value as string, name, obj) ?? value;
             }
             if (handler != null && value != null && !member.GetTargetType().IsInstanceOfType(value))
             {
@@ -183,6 +185,8 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
                 case SerializeType.Convertable:
                     return instance is double || instance is float
                         ? ((IFormattable)instance).ToString("R", CultureInfo.InvariantCulture)
+                        : instance is DateTime
+                        ? ((DateTime)instance).ToString("o", CultureInfo.InvariantCulture)
                         : ((IConvertible)instance).ToString(CultureInfo.InvariantCulture);
                 case SerializeType.Factory:
                     return _objectFactory.GetObjectData(instance);
@@ -209,7 +213,9 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
                 case SerializeType.Enum:
                     return Enum.Parse(_targetType, (string)data);
                 case SerializeType.Convertable:
-                    return Convert.ChangeType(data, _targetType, CultureInfo.InvariantCulture);
+                    return _targetType == typeof(DateTime)
+                        ? DateTime.Parse((string)data, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind)
+                        : Convert.ChangeType(data, _targetType, CultureInfo.InvariantCulture);
                 case SerializeType.Factory:
                     return _objectFactory.CreateObject((IDictionary)data);
                 case SerializeType.SelfDeserialized:

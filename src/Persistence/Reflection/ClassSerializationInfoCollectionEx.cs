@@ -41,7 +41,7 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
             // A generated XML-safe tag is used only when the attribute gives no tag name.
             if (attrib == null || string.IsNullOrWhiteSpace(attrib.TagName))
             {
-                _tagNameReplacements.Add(name, XmlFormatterEx.GenerateTypeXmlSafeName(type));
+                _tagNameReplacements[name] = XmlFormatterEx.GenerateTypeXmlSafeName(type);
             }
 
             if (type.GetInterface("ITuple") != null)

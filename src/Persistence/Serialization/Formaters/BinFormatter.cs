@@ -470,16 +470,11 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 						}
 						else
 						{
-							// currentType is used for attributes, since derived class can be
-							// in element, currentType or classInfo.TargetType is CLR member property type or registered type
-							// we try to resolve, the most derived eligible class
-							Type currentType = memberInfo?.GetTargetType();
-
-							if (currentType == null || currentType == typeof(object))
-							{
-								currentType = classInfo?.TargetType ?? typeof(object);
-							}
-							return Read(currentType);
+							// The writer wrote the value by its own type, which the tag names: a
+							// qualifier when it differs from the member's declared type (a nullable
+							// or changed-type member), else the member's type. classInfo was
+							// resolved from that tag.
+							return Read(classInfo.TargetType);
 						}
 					}
 

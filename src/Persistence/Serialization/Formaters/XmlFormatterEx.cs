@@ -414,7 +414,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                         if (xr.LocalName != defaultListKeyAttrib && xr.LocalName != DERIVED_TYPE_ATTRIBUTE_NAME)
                                         {
                                             object value = GetObject(classInfo, out stringMemberName, out subTypeName);
-                                            classInfo.SetMemberValue(obj, stringMemberName, value);
+                                            classInfo.SetMemberValue(obj, stringMemberName, value, true);
                                         }
                                     }
                                     xr.MoveToElement();
@@ -426,7 +426,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                     {
                                         // read the next node
                                         object value = GetObject(classInfo, out stringMemberName, out subTypeName);
-                                        classInfo.SetMemberValue(obj, stringMemberName, value);
+                                        classInfo.SetMemberValue(obj, stringMemberName, value, true);
                                     }
                                 }
 
@@ -551,8 +551,8 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                     custSerializable.BeforeSerialize();
                 }
 
-                // CreatePersistableID uses this as the owner of attribute values written for this
-                // object's members.
+                // CreatePersistableID uses this as the owner of the values written for this
+                // object's members; the deferred loop below sets it again after each child.
                 PreviousLevelObject = obj;
 
                 // to make key-class-values persistently accessible (kind of a hack)
@@ -588,6 +588,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                 {
                     if (stuff[i + 1] != null)
                     {
+                        PreviousLevelObject = obj;
                         SaveObject((MemberSerializationInfo)stuff[i], stuff[i + 1]);
                     }
                 }

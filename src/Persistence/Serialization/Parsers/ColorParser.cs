@@ -27,9 +27,9 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Parsers
         public object ParseObject(string data)
         {
             var result = Color.FromName(data);
-            return result.IsEmpty
-                ? TryParseInteger(data)
-                : result;
+            return result.IsKnownColor
+                ? result
+                : TryParseInteger(data);
         }
 
         public byte[] GetBinaryData(object instance)

@@ -26,7 +26,7 @@ namespace QUADATO.Harness.Common.Binding
 
       Property = property;
     }
-    private event PropertyChangedEventHandler PropertyChanged;
+    public event PropertyChangedEventHandler PropertyChanged;
 
     /// <summary>
     /// Raises with this instance as sender and the watched property name.

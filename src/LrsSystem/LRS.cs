@@ -218,6 +218,9 @@ namespace QUADATO.Harness.Common.LrsSystem
 					MessageBox.Show(e.Message);
 					_TestMode = false;
 				}
+				// The translator's window changes this info while the program runs.
+				if (_TestMode)
+					new TestModeForm(_TestModeInfo).Show();
 			}
 
 			{
@@ -765,7 +768,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 		}
 		private string GetStrCoded(LRSItem li, string property, string emptyval, string ns)
 		{
-			return GetStrUncoded(li, property, emptyval, ns);
+			return GetStrUncoded(li, property, emptyval, ns).Replace(@"$N$", Environment.NewLine);
 		}
 
 		private LRSNamespaceItem LoadNamespace(string ns, Language lng)
@@ -959,8 +962,8 @@ namespace QUADATO.Harness.Common.LrsSystem
 		{
 			// Lookups only go through test-mode result handling while a form is loading; the
 			// finally block clears the flag even if loading throws.
-			_TestModeInForm = true;
 			if (!rs.Enabled) return;
+			_TestModeInForm = true;
 			try
 			{
 				// Without an explicit namespace the form's .NET namespace is used as the
@@ -993,7 +996,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 							LRSItem li = ns.GetItem(Build(path, cms.Name));
 							LRSReflect.LoadProperties(cms,li, _recipes[ns.Namespace], rs);
 						}
-						else if (c is Menu)
+						else if (c is Menu && !(c is MenuItem))
 						{
 							Menu m = c as Menu;
 							LRSItem li = ns.GetItem(Build(path, m.Name));

@@ -205,14 +205,15 @@ namespace QUADATO.Harness.Common.LrsSystem
         }
 
         /// <summary>
-        /// Yields only non-control components, such as menu items, that were registered through
-        /// SetLRSable. Controls are left out here.
+        /// Yields the non-control components, such as menu items, that were registered through
+        /// SetLRSable, and context menus, which are controls outside the form's control tree.
+        /// Other controls are left out here.
         /// </summary>
         internal IEnumerable<Component> GetAllComponents()
         {
             foreach (object o in _vals.Keys)
             {
-                if (o is Component && !(o is Control))
+                if (o is Component && (!(o is Control) || o is ContextMenuStrip))
                 {
                     yield return o as Component;
                 }

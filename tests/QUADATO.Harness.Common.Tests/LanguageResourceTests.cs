@@ -55,6 +55,47 @@ namespace QUADATO.Harness.Common.Tests
         }
     }
 
+    /// <summary>
+    /// A form with a main menu and a context menu, every item registered with its LangRes.
+    /// </summary>
+    internal class MenuForm : Form
+    {
+        public readonly Button Ok = new Button { Name = "ok", Text = "OK" };
+        public readonly MenuItem File = new MenuItem("File") { Name = "file" };
+        public readonly MenuItem Exit = new MenuItem("Exit") { Name = "exit" };
+        public readonly ContextMenuStrip Context = new ContextMenuStrip { Name = "context" };
+        public readonly ToolStripMenuItem Copy = new ToolStripMenuItem("Copy") { Name = "copy" };
+        public readonly ToolTip Tips;
+        private readonly Container _components = new Container();
+
+        public MenuForm(string ns)
+        {
+            Tips = new ToolTip(_components);
+            var res = new LangRes(_components);
+            ((ISupportInitialize)res).BeginInit();
+            var main = new MainMenu { Name = "mainMenu" };
+            File.MenuItems.Add(Exit);
+            main.MenuItems.Add(File);
+            Menu = main;
+            Context.Items.Add(Copy);
+            Controls.Add(Ok);
+            Tips.SetToolTip(Ok, "Accept");
+            foreach (var component in new IComponent[] { this, Ok, Tips, main, File, Exit, Context, Copy })
+            {
+                res.SetLRSable(component, LRSOption.Yes);
+            }
+            res.Namespace = ns;
+            res.Parent = this;
+            ((ISupportInitialize)res).EndInit();
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            _components.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
     public class FailedToOpenException : MultiLangException
     {
         public FailedToOpenException(string details) : base(details)
@@ -129,6 +170,25 @@ namespace QUADATO.Harness.Common.Tests
         }
 
         [Fact]
+        public void LangRes_CodesLineBreaksAndTranslatesMenusAndContextMenus()
+        {
+            Translations.Add("MenuTexts",
+                ("MenuForm.ok", "Two$N$lines", "Zwei$N$Zeilen"),
+                ("MenuForm.ok#ToolTip", "Accept$N$all", "Alles$N$annehmen"),
+                ("MenuForm.mainMenu#MenuItems[file].Text", "Project", "Projekt"),
+                ("MenuForm.mainMenu#MenuItems[file].MenuItems[exit].Text", "Quit", "Beenden"),
+                ("MenuForm.context#Items[copy].Text", "Copy row", "Zeile kopieren"));
+            using (var form = new MenuForm("MenuTexts"))
+            {
+                Assert.Equal("Two" + Environment.NewLine + "lines", form.Ok.Text);
+                Assert.Equal("Accept" + Environment.NewLine + "all", form.Tips.GetToolTip(form.Ok));
+                Assert.Equal("Project", form.File.Text);
+                Assert.Equal("Quit", form.Exit.Text);
+                Assert.Equal("Copy row", form.Copy.Text);
+            }
+        }
+
+        [Fact]
         public void RecipePathEndingInAKeyedIndex_SetsTheIndexedItems()
         {
             Recipe.DefaultRecipe.MergeWith(Recipe.Load(
@@ -179,7 +239,7 @@ namespace QUADATO.Harness.Common.Tests
         public void DebugProvider_InSaveMode_WritesTheCollectedTextsAndReadsThemBack()
         {
             // The solution folder sol holds the project folder bin; the saved texts go to sol/LRS,
-            // which a provider started one level higher reads as a project's LRS folder.
+            // which the next provider started from bin reads as the solution's own LRS folder.
             var root = Path.Combine(Path.GetTempPath(), "lrs-save-" + Guid.NewGuid().ToString("N"));
             var start = Path.Combine(root, "sol", "bin");
             Directory.CreateDirectory(start);
@@ -193,7 +253,7 @@ namespace QUADATO.Harness.Common.Tests
                 Assert.Equal("@Hello", lrs["SaveTexts", "greeting", "Hello"]);
                 lrs.Save();
 
-                var items = new DebugProvider(Path.Combine(root, "sol")).LoadNamespace(LRS.GetStringNS("SaveTexts"), Language.English).ToList();
+                var items = new DebugProvider(start).LoadNamespace(LRS.GetStringNS("SaveTexts"), Language.English).ToList();
                 Assert.Equal("@Hello", Assert.Single(items, i => i.ID == "greeting").Value);
             }
             finally
@@ -215,14 +275,23 @@ namespace QUADATO.Harness.Common.Tests
             {
                 var lrs = NewLrs();
                 Assert.True(lrs.TestMode);
-                lrs.AddProvider(new ResourceProvider(new[] { "TestModeTexts" }, new[] { Translations.Xml(
+                var window = Assert.Single(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "TestModeForm");
+                window.Close();
+                lrs.AddProvider(new ResourceProvider(new[] { "TestModeTexts", LRS.GetStringNS("TestModeTexts") }, new[] { Translations.Xml(
                     ("OrderForm.ok", "Confirm", "Bestätigen"),
-                    ("OrderForm.save", "Save", "Speichern unter")) }));
+                    ("OrderForm.save", "Save", "Speichern unter")), Translations.Xml(("key", "Key", "Schlüsselwort")) }));
                 using (var form = new OrderForm("TestModeTexts", false))
                 {
                     lrs.Load(form.Res);
                     Assert.Equal("Bestätigen", form.Ok.Text);
                     Assert.Equal("Speichern unter", form.Save.Text);
+                }
+                // Outside a form a lookup from code is not decorated, also after a disabled LangRes.
+                using (var form = new OrderForm("TestModeTexts", false))
+                {
+                    form.Res.Enabled = false;
+                    lrs.Load(form.Res);
+                    Assert.Equal("Key", lrs["TestModeTexts", "key", "?"]);
                 }
             }
             finally

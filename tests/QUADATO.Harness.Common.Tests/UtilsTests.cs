@@ -84,7 +84,12 @@ namespace QUADATO.Harness.Common.Tests
             Translations.AddStrings("ReportTexts", ("Colour", "Insulation colour", "Isolationsfarbe"));
             var wire = new UvpWire { Colour = "red" };
             var tracked = new Tracked { Name = "W1" };
-            Assert.Equal("W1", new BindableProperty<string>(tracked, nameof(Tracked.Name)).GetData());
+            var name = new BindableProperty<string>(tracked, nameof(Tracked.Name));
+            Assert.Equal("W1", name.GetData());
+            var seen = new List<string>();
+            name.PropertyChanged += (s, e) => seen.Add(name.GetData());
+            tracked.Name = "W2";
+            Assert.Equal(new[] { "W2" }, seen);
 
             var column = (ReportableAttribute)typeof(UvpWire).GetProperty(nameof(UvpWire.Colour)).GetCustomAttributes(typeof(ReportableAttribute), false)[0];
             column.LRSNamespace = "ReportTexts";

@@ -33,7 +33,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
                 _path = Path.GetDirectoryName(_path);
             // New namespace files are created in this folder when Save finds no existing file for
             // them.
-            _solpath = _path + @"\LRS";
+            _solpath = Path.Combine(_path, "LRS");
 
             // Puts all available files to a dictionary
             _nsfiles = new Dictionary<String, String>();
@@ -42,7 +42,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
             {
                 // The root's own LRS folder is scanned as is, and every other subfolder is scanned
                 // through its LRS child, so one level of project folders is covered.
-                String fulldir = dir == _solpath ? dir : dir + @"\LRS";
+                String fulldir = dir == _solpath ? dir : Path.Combine(dir, "LRS");
                 // A file name seen twice keeps the last path found, so namespace names must be
                 // unique across all LRS folders.
                 if (Directory.Exists(fulldir))
@@ -179,7 +179,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
                 // Namespace filename
                 String filename;
                 if (!_nsfiles.TryGetValue(xnl.Key, out filename))
-                    filename = _solpath + @"\" + xnl.Key + ".xml";
+                    filename = Path.Combine(_solpath, xnl.Key + ".xml");
 
                 // Tests the path
                 try

@@ -187,9 +187,7 @@ namespace QUADATO.Harness.Common.DataStructures
         {
             get
             {
-                var result = _dictionary.TryGet(key).EmptyIfNull().FirstOrDefault();
-
-                if (!EqualityComparer<TTarget>.Default.Equals(result, default(TTarget)))
+                if (TryGetValue(key, out var result))
                 {
                     return result;
                 }

@@ -216,7 +216,7 @@ namespace QUADATO.Harness.Common.Extensions
             {
                 return text;
             }
-            if (text.Length <= maxLength)
+            if (maxLength >= text.Length)
             {
                 return text;
             }
@@ -227,10 +227,6 @@ namespace QUADATO.Harness.Common.Extensions
             if (maxLength < 0)
             {
                 return "";
-            }
-            if (maxLength >= text.Length)
-            {
-                return text;
             }
             return $"{text.Substring(0, maxLength)}{ellipsisCharacter}";
         }

@@ -19,7 +19,32 @@ namespace QUADATO.Harness.Common.Tests
     /// A form as the designer writes it: every translatable component registered with its LangRes,
     /// which loads the texts when initialisation ends.
     /// </summary>
-    internal class OrderForm : Form
+    internal abstract class TranslatedForm : Form
+    {
+        protected readonly Container Components = new Container();
+
+        protected LangRes Register(string ns, bool callInEndInit, params IComponent[] components)
+        {
+            var res = new LangRes(Components) { CallInEndInit = callInEndInit };
+            ((ISupportInitialize)res).BeginInit();
+            foreach (var component in components)
+            {
+                res.SetLRSable(component, LRSOption.Yes);
+            }
+            res.Namespace = ns;
+            res.Parent = this;
+            ((ISupportInitialize)res).EndInit();
+            return res;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            Components.Dispose();
+            base.Dispose(disposing);
+        }
+    }
+
+    internal class OrderForm : TranslatedForm
     {
         public readonly Button Ok = new Button { Name = "ok", Text = "OK" };
         public readonly ListView List = new ListView { Name = "list" };
@@ -27,38 +52,23 @@ namespace QUADATO.Harness.Common.Tests
         public readonly Action Save = new Action { Name = "save", Text = "Save" };
         public readonly ToolTip Tips;
         public readonly LangRes Res;
-        private readonly Container _components = new Container();
 
         public OrderForm(string ns, bool callInEndInit = true)
         {
-            Tips = new ToolTip(_components);
-            Res = new LangRes(_components) { CallInEndInit = callInEndInit };
-            ((ISupportInitialize)Res).BeginInit();
+            Tips = new ToolTip(Components);
             Text = "Order";
             List.Columns.Add(Column);
             Controls.Add(Ok);
             Controls.Add(List);
             Tips.SetToolTip(Ok, "Accept");
-            foreach (var component in new IComponent[] { this, Ok, List, Column, Tips, Save })
-            {
-                Res.SetLRSable(component, LRSOption.Yes);
-            }
-            Res.Namespace = ns;
-            Res.Parent = this;
-            ((ISupportInitialize)Res).EndInit();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            _components.Dispose();
-            base.Dispose(disposing);
+            Res = Register(ns, callInEndInit, this, Ok, List, Column, Tips, Save);
         }
     }
 
     /// <summary>
     /// A form with a main menu and a context menu, every item registered with its LangRes.
     /// </summary>
-    internal class MenuForm : Form
+    internal class MenuForm : TranslatedForm
     {
         public readonly Button Ok = new Button { Name = "ok", Text = "OK" };
         public readonly MenuItem File = new MenuItem("File") { Name = "file" };
@@ -66,13 +76,10 @@ namespace QUADATO.Harness.Common.Tests
         public readonly ContextMenuStrip Context = new ContextMenuStrip { Name = "context" };
         public readonly ToolStripMenuItem Copy = new ToolStripMenuItem("Copy") { Name = "copy" };
         public readonly ToolTip Tips;
-        private readonly Container _components = new Container();
 
         public MenuForm(string ns)
         {
-            Tips = new ToolTip(_components);
-            var res = new LangRes(_components);
-            ((ISupportInitialize)res).BeginInit();
+            Tips = new ToolTip(Components);
             var main = new MainMenu { Name = "mainMenu" };
             File.MenuItems.Add(Exit);
             main.MenuItems.Add(File);
@@ -80,19 +87,7 @@ namespace QUADATO.Harness.Common.Tests
             Context.Items.Add(Copy);
             Controls.Add(Ok);
             Tips.SetToolTip(Ok, "Accept");
-            foreach (var component in new IComponent[] { this, Ok, Tips, main, File, Exit, Context, Copy })
-            {
-                res.SetLRSable(component, LRSOption.Yes);
-            }
-            res.Namespace = ns;
-            res.Parent = this;
-            ((ISupportInitialize)res).EndInit();
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            _components.Dispose();
-            base.Dispose(disposing);
+            Register(ns, true, this, Ok, Tips, main, File, Exit, Context, Copy);
         }
     }
 
@@ -217,21 +212,14 @@ namespace QUADATO.Harness.Common.Tests
             public TextList Lines { get; } = new TextList();
         }
 
-        internal class LinesForm : Form
+        internal class LinesForm : TranslatedForm
         {
             public readonly LinesControl Lines = new LinesControl { Name = "lines" };
-            private readonly Container _components = new Container();
 
             public LinesForm()
             {
-                var res = new LangRes(_components);
-                ((ISupportInitialize)res).BeginInit();
                 Controls.Add(Lines);
-                res.SetLRSable(this, LRSOption.Yes);
-                res.SetLRSable(Lines, LRSOption.Yes);
-                res.Namespace = "LinesTexts";
-                res.Parent = this;
-                ((ISupportInitialize)res).EndInit();
+                Register("LinesTexts", true, this, Lines);
             }
         }
 

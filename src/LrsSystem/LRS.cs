@@ -973,7 +973,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 					rs.Namespace = rs.Parent.GetType().Namespace;
 				}
 				OnRootControlLoading(new ControlEventArgs(rs.Parent));
-				LRSNamespaceItem ns = LoadNamespace(rs.Namespace, this._language);
+				LRSNamespaceItem ns = LoadNamespace(rs.Namespace, this.Language);
 				// The control path starts at the form class name unless ControlClass overrides it;
 				// nested controls append their names separated by dots.
 				string path = rs.ControlClass.IsNullOrEmpty() ? rs.Parent.GetType().Name : rs.ControlClass;

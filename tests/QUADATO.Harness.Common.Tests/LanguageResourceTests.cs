@@ -258,13 +258,12 @@ namespace QUADATO.Harness.Common.Tests
         {
             Assert.NotNull(LRS.Instance);
             var ini = Path.Combine(LibraryFolder, "lrsmagic.ini");
-            File.WriteAllLines(ini, new[] { "# mode, then language", "Longest", ((int)Language.English).ToString() });
+            File.WriteAllLines(ini, new[] { "# mode, then language", "Longest", ((int)Language.German).ToString() });
             try
             {
                 var lrs = NewLrs();
                 Assert.True(lrs.TestMode);
                 var window = Assert.Single(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "TestModeForm");
-                window.Close();
                 lrs.AddProvider(new ResourceProvider(new[] { "TestModeTexts", LRS.GetStringNS("TestModeTexts") }, new[] { Translations.Xml(
                     ("OrderForm.ok", "Confirm", "Bestätigen"),
                     ("OrderForm.save", "Save", "Speichern unter")), Translations.Xml(("key", "Key", "Schlüsselwort")) }));
@@ -273,6 +272,15 @@ namespace QUADATO.Harness.Common.Tests
                     lrs.Load(form.Res);
                     Assert.Equal("Bestätigen", form.Ok.Text);
                     Assert.Equal("Speichern unter", form.Save.Text);
+                }
+                // Mode Normal and English picked in the window reach the next form.
+                ((ComboBox)window.Controls.Find("cmbMode", true).Single()).SelectedIndex = 0;
+                ((ComboBox)window.Controls.Find("cmbLanguage", true).Single()).SelectedItem = Language.English;
+                window.Close();
+                using (var form = new OrderForm("TestModeTexts", false))
+                {
+                    lrs.Load(form.Res);
+                    Assert.Equal("Confirm", form.Ok.Text);
                 }
                 // Outside a form a lookup from code is not decorated, also after a disabled LangRes.
                 using (var form = new OrderForm("TestModeTexts", false))

@@ -72,6 +72,7 @@ namespace QUADATO.Harness.Common.Tests
     [SerializedClassAttribute("reading")]
     public class Reading
     {
+        [Serialized("@n")] public int? N;
         [Serialized("a")] public int? A;
         [Serialized("b")] public string B;
         [Serialized("c")] public string C;
@@ -163,7 +164,14 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal(Color.Red, RoundTrip<Color>(new XmlFormatterEx(), Color.Red, out _));
 
             var taken = new DateTime(2020, 5, 1, 12, 0, 7, 250);
-            Assert.Equal(taken, RoundTrip<Reading>(new XmlFormatterEx(), new Reading { Taken = taken }, out _).Taken);
+            var empty = RoundTrip<Reading>(new XmlFormatterEx(), new Reading { Taken = taken }, out var xml);
+            Assert.Equal(taken, empty.Taken);
+            Assert.Null(empty.N);
+            Assert.DoesNotContain(" n=", xml);
+            var read = RoundTrip<Reading>(new XmlFormatterEx(), new Reading { N = 3, A = 4 }, out xml);
+            Assert.Contains("<reading n=\"3\"", xml);
+            Assert.Equal(3, read.N);
+            Assert.Equal(4, read.A);
 
             var back = RoundTrip<Reading>(new BinFormatter(), new Reading { A = 5, C = "after", Taken = taken }, out _);
             Assert.Equal(5, back.A);

@@ -77,7 +77,7 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
         /// <summary>
         /// An unregistered type is registered on first use when it is serializable: it carries the
         /// class attribute or [Serialized] members, or it is a value, list, dictionary or tuple.
-        /// Other types give null.
+        /// Other types give null. A nullable type gives the info of its underlying type.
         /// </summary>
         public ClassSerializationInfo GetClassInfo(Type type)
         {
@@ -85,6 +85,7 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
             {
                 return null;
             }
+            type = Nullable.GetUnderlyingType(type) ?? type;
             lock (_byType)
             {
                 var info = _byType.TryGet(type);

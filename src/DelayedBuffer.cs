@@ -27,6 +27,7 @@ namespace QUADATO.Harness.Common
 		}
 		private readonly Timer _timer;
 		private readonly Queue<T> _items;
+		private readonly object _sending = new object();
 		public delegate void TickEventHandler(object sender, TickEventArgs e);
 		public event TickEventHandler OnTick;
 		public DelayedBuffer(int timeSpan)
@@ -45,18 +46,25 @@ namespace QUADATO.Harness.Common
 			_items.Enqueue(item);
 			Unlock();
 			// A stopped timer means nothing was sent recently, so the batch goes out now and
-			// SendAll restarts the timer.
-			if (!_timer.Enabled)
+			// SendAll restarts the timer. Sends hold the _sending lock, so one still delivering
+			// finishes, and restarts the timer, before this check.
+			lock (_sending)
 			{
-				SendAll();
+				if (!_timer.Enabled)
+				{
+					SendAll();
+				}
 			}
 		}
 		public void Flush()
 		{
 			// The timer is stopped first so a pending Elapsed does not fire a second SendAll
 			// straight after this flush.
-			_timer.Stop();
-			SendAll();
+			lock (_sending)
+			{
+				_timer.Stop();
+				SendAll();
+			}
 		}
 		private void Lock()
 		{
@@ -68,8 +76,11 @@ namespace QUADATO.Harness.Common
 		}
 		private void _timer_Elapsed(object sender, ElapsedEventArgs e)
 		{
-			_timer.Stop();
-			SendAll();
+			lock (_sending)
+			{
+				_timer.Stop();
+				SendAll();
+			}
 		}
 		private void SendAll()
 		{

@@ -29,7 +29,14 @@ namespace QUADATO.Harness.Common
 		}
 		public override void Write(string message)
 		{
-			_messages.Add(message, _cancel.Token);
+			// After Dispose or a failed accept the message is dropped.
+			try
+			{
+				_messages.Add(message, _cancel.Token);
+			}
+			catch (OperationCanceledException)
+			{
+			}
 		}
 		public override void WriteLine(string message)
 		{
@@ -97,6 +104,7 @@ namespace QUADATO.Harness.Common
 					{
 						// A client whose write fails is dropped and gets no further messages.
 						_clients.Remove(client);
+						client.Close();
 					}
 				}
 				if (_cancel.IsCancellationRequested)

@@ -275,6 +275,8 @@ namespace QUADATO.Harness.Common.Asynchronous
 
         private readonly WorkFunction workFunction;
 
+        private Exception error;
+
         #endregion
 
         #region Instance Properties
@@ -303,12 +305,15 @@ namespace QUADATO.Harness.Common.Asynchronous
             // We're expecting the result to be an instance variable of this class
             if (asyncResult as AsyncResult<T, TResult> == this)
             {
+                // An exception from the function is kept for EndOperation, which throws it to the
+                // caller.
                 try
                 {
                     this.workFunction.ComputerResult();
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    this.error = e;
                 }
                 finally
                 {
@@ -343,6 +348,11 @@ namespace QUADATO.Harness.Common.Asynchronous
             {
                 // This class has its own implementation of an IAsyncResult; wait on it to complete
                 asyncResult2.AsyncWaitHandle.WaitOne();
+
+                if (asyncResult2.error != null)
+                {
+                    throw asyncResult2.error;
+                }
 
                 // Fetch the result from the completed async operation
                 return asyncResult2.Result;

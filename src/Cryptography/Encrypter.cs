@@ -50,10 +50,11 @@ namespace QUADATO.Harness.Common.Cryptography
         /// <param name="password">Password.</param>
         public static void Encrypt(string fileIn, string fileOut, string password)
         {
-            var source = File.OpenRead(fileIn);
-            var file = File.Open(fileOut, FileMode.Create, FileAccess.Write);
-
-            Encrypt(source, file, password, true);
+            using (var source = File.OpenRead(fileIn))
+            using (var file = File.Open(fileOut, FileMode.Create, FileAccess.Write))
+            {
+                Encrypt(source, file, password, true);
+            }
         }
 
         /// <summary>
@@ -136,10 +137,11 @@ namespace QUADATO.Harness.Common.Cryptography
         /// <param name="password">Password.</param>
         public static void Decrypt(string fileIn, string fileOut, string password)
         {
-            var source = File.OpenRead(fileIn);
-            var file = File.Open(fileOut, FileMode.Create, FileAccess.Write);
-
-            Decrypt(source, file, password, true);
+            using (var source = File.OpenRead(fileIn))
+            using (var file = File.Open(fileOut, FileMode.Create, FileAccess.Write))
+            {
+                Decrypt(source, file, password, true);
+            }
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ namespace QUADATO.Harness.Common.DataStructures
     public class ConcurrentDictionaryTree<TData> : IEnumerable<ConcurrentDictionaryTree<TData>>
     {
         /// <summary>
-        /// The dictionary is used as a thread-safe set; the values are always null.
+        /// The dictionary is used as a thread-safe set; each value is the node stored as its key.
         /// </summary>
         private readonly ConcurrentDictionary<ConcurrentDictionaryTree<TData>, object> children;
 
@@ -28,7 +28,7 @@ namespace QUADATO.Harness.Common.DataStructures
             // the initial children.
             this.children = new ConcurrentDictionary<ConcurrentDictionaryTree<TData>, object>(
                 (children ?? new ConcurrentDictionaryTree<TData>[0])
-                    .ToDictionary(child => child, child => (object) null),
+                    .ToDictionary(child => child, child => (object) child),
                 equalityComparer);
         }
 
@@ -44,7 +44,7 @@ namespace QUADATO.Harness.Common.DataStructures
         /// <returns></returns>
         public bool TryAddChild(ConcurrentDictionaryTree<TData> child)
         {
-            return children.TryAdd(child, null);
+            return children.TryAdd(child, child);
         }
 
         /// <summary>
@@ -60,11 +60,8 @@ namespace QUADATO.Harness.Common.DataStructures
         
         public ConcurrentDictionaryTree<TData> GetOrAddChild(ConcurrentDictionaryTree<TData> child)
         {
-            var existingChild = child;
-            // The factory runs only when the key is absent, so existingChild keeps the argument in
-            // both cases and the node already stored is never returned.
-            children.GetOrAdd(child, tree => existingChild = tree);
-            return existingChild;
+            // A child equal to a stored one gives the stored node.
+            return (ConcurrentDictionaryTree<TData>) children.GetOrAdd(child, child);
         }
 
         public IEnumerator<ConcurrentDictionaryTree<TData>> GetEnumerator()

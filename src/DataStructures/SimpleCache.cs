@@ -197,9 +197,9 @@ namespace QUADATO.Harness.Common.DataStructures {
             locker.EnterWriteLock();
             try
             {
-                // OnRemove always receives default(TValue) here, not the stored value, whereas
-                // Clear passes the target, which may itself be null if already collected.
-                OnRemove(key, default(TValue));
+                // OnRemove receives the stored target, as from Clear; it is null if already
+                // collected.
+                OnRemove(key, (TValue)innerDict[key].Target);
                 return innerDict.Remove(key);
             }
             finally

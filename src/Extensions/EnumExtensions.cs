@@ -8,6 +8,7 @@ using QUADATO.Harness.Common.LrsSystem;
 	public static class EnumExtensions
     {
         private static Dictionary<Language, string> _cultureCodes;
+        private static readonly object _cultureCodesLock = new object();
         /// <summary>Test flag.</summary>
         public static bool TestFlag(this Enum content, Enum flag)
         {
@@ -48,9 +49,14 @@ using QUADATO.Harness.Common.LrsSystem;
 		/// <summary>A Language extension method that cultures code.</summary>
 		public static string CultureCode(this Language language)
         {
-            EnsureCultureCodesCreated();
-            // Throws KeyNotFoundException for any Language value not filled in below.
-            return _cultureCodes[language];
+            // The table is filled and read under one lock, so a first use from several threads
+            // at once is safe.
+            lock (_cultureCodesLock)
+            {
+                EnsureCultureCodesCreated();
+                // Throws KeyNotFoundException for any Language value not filled in below.
+                return _cultureCodes[language];
+            }
         }
 
         private static void EnsureCultureCodesCreated()

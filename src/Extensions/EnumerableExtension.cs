@@ -590,10 +590,10 @@ namespace QUADATO.Harness.Common.Extensions
             // The IProgress is resolved at call time. A null result makes the items pass through
             // without any progress display.
             var progress = SimpleIoCContainer.GetInstance<IProgress>();
-            return seq.WithProgress(caption, progress, max, displayHint);
+            return seq.WithProgress(caption, progress, max, displayHint, cancellable);
         }
 
-        public static IEnumerable<T> WithProgress<T>(this IEnumerable<T> seq, string caption, IProgress progress, int max = 1000, Func<T, string> displayHint = null) {
+        public static IEnumerable<T> WithProgress<T>(this IEnumerable<T> seq, string caption, IProgress progress, int max = 1000, Func<T, string> displayHint = null, bool cancellable = true) {
 
             if (progress == null) {
                 foreach (var i in seq)
@@ -601,14 +601,17 @@ namespace QUADATO.Harness.Common.Extensions
             }
 
             else {
-                // This runs on the first MoveNext, not at call time. EndProgress below runs only
-                // when the loop finishes, by running out or by cancellation, not when the consumer
-                // stops early.
-                progress.BeginProgress(caption, true);
-                foreach (var item in seq.DoProgress(0, progress, max, displayHint))
-                    yield return item;
-
-                progress.EndProgress();
+                // This runs on the first MoveNext, not at call time. EndProgress below runs when
+                // the loop finishes, by running out or by cancellation, and also when the consumer
+                // stops early or the source throws.
+                progress.BeginProgress(caption, cancellable);
+                try {
+                    foreach (var item in seq.DoProgress(0, progress, max, displayHint))
+                        yield return item;
+                }
+                finally {
+                    progress.EndProgress();
+                }
             }
         }
 
@@ -621,13 +624,16 @@ namespace QUADATO.Harness.Common.Extensions
             else {
 
                 // Each sub-progress gets its own index from AddProgress and hands it back through
-                // RemoveProgress once the items are exhausted.
+                // RemoveProgress once the enumeration ends, however it ends.
                 var idx = progress.AddProgress();
 
-                foreach (var item in seq.DoProgress(idx, progress, max, displayHint))
-                    yield return item;
-
-                progress.RemoveProgress(idx);
+                try {
+                    foreach (var item in seq.DoProgress(idx, progress, max, displayHint))
+                        yield return item;
+                }
+                finally {
+                    progress.RemoveProgress(idx);
+                }
             }
         }
 
@@ -944,8 +950,9 @@ namespace QUADATO.Harness.Common.Extensions
             comparer.ThrowIfNull(nameof(comparer));
 
             using (var rator = seq.GetEnumerator()) {
+                // An empty sequence gives the default value.
                 if (!rator.MoveNext())
-                    return rator.Current;
+                    return default(TElement);
 
                 var max = rator.Current;
                 var maxKey = selector(max);

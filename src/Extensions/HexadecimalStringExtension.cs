@@ -44,13 +44,15 @@ namespace QUADATO.Harness.Common.Extensions
             // Zero needs this case because the loop below would produce an empty string for it.
             if (inputNumber == 0) return "0";
             var result = "";
-            while (inputNumber != 0)
+            // A negative number is written as its 32-bit two's complement, so -1 gives "FFFFFFFF".
+            var number = unchecked((uint) inputNumber);
+            while (number != 0)
             {
-                int remainder = inputNumber % 16;
+                int remainder = (int) (number % 16);
                 // Digits are prepended, least significant first, so the most significant digit
                 // ends up on the left. Example: 255 gives "F", then "FF".
                 result = result.Insert(0, ConversionTable[remainder]);
-                inputNumber /= 16;
+                number /= 16;
             }
             if (padding) result = result.PadLeft(8, PaddingChar); // 1 int => 4 bytes => 8 chars
             return result;

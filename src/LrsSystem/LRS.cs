@@ -821,9 +821,9 @@ namespace QUADATO.Harness.Common.LrsSystem
 			{
 				nsRoot = new LRSNamespaceItem(ns);
 				l[ns] = nsRoot;
-				// Loading resets the namespace to the default recipe, replacing any recipe given
-				// to AddProvider for it.
-				_recipes[ns] = _defaultRecipe;
+				// A namespace that no provider gave a recipe for loads with the default one.
+				if (!_recipes.ContainsKey(ns))
+					_recipes[ns] = _defaultRecipe;
 
 				if (_namespaces.ContainsKey(ns))
 				{

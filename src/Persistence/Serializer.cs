@@ -23,8 +23,8 @@ namespace QUADATO.Harness.Common.Persistence
     }
 
     /// <summary>
-    /// Stands in for a removed class: every tag read for it is one of its handler's removed
-    /// fields.
+    /// Stands in for a removed class: a tag read for it is looked up among its handler's removed
+    /// fields first, then among its current members.
     /// </summary>
     public interface IWithRemovedFieldsGhost : IWithRemovedFields
     {

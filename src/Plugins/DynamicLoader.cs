@@ -88,14 +88,15 @@ namespace QUADATO.Harness.Common.Plugins
                     Log.WriteSuperVerbose(ex.ToString());
                 }
                 // Selects concrete types implementing IPluginDescriptor and creates each with its
-                // parameterless constructor. Instances that are not T are dropped. The query is
-                // lazy, so construction errors escape this try block.
+                // parameterless constructor. Instances that are not T are dropped. The query runs
+                // here, so a construction error is caught below and the file gives no plugins.
                 return asm.GetExportedTypes()
                   .Where(t => !t.IsInterface)
                   .Where(t => !t.IsAbstract)
                   .Where(t => t.GetInterfaces().Any(i => i == typeof(IPluginDescriptor)))
                   .Select<System.Type, object>(Activator.CreateInstance)
-                  .OfType<T>();
+                  .OfType<T>()
+                  .ToList();
             }
             catch (Exception ex)
             {

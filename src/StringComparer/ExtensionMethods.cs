@@ -77,8 +77,9 @@ namespace QUADATO.Harness.Common.StringComparer
                 foreach (var str in pasStringsToTrim)
                 {
                     int lnIdxStart = psString.IndexOf(str);
-                    // Only the first occurrence is checked, so a suffix is found only when the
-                    // string occurs nowhere earlier; "a-b-" with "-" is left unchanged.
+                    // The prefix is checked at the first occurrence and the suffix at the last, so
+                    // "a-b-" with "-" gives "a-b".
+                    int lnIdxEnd = psString.LastIndexOf(str);
                     if (lnIdxStart == 0)
                     {
                         if (psString.Length > str.Length)
@@ -93,9 +94,9 @@ namespace QUADATO.Harness.Common.StringComparer
                             return string.Empty;
                         }
                     }
-                    else if ((lnIdxStart > 0) && (lnIdxStart == (psString.Length - str.Length)))
+                    else if ((lnIdxEnd > 0) && (lnIdxEnd == (psString.Length - str.Length)))
                     {
-                        psString = psString.Substring(0, lnIdxStart);
+                        psString = psString.Substring(0, lnIdxEnd);
                         lbOnceMore = true;
                     }
                 }
@@ -364,8 +365,8 @@ namespace QUADATO.Harness.Common.StringComparer
 			}
 			if (loMatches.Count == 1)
 			{
-				// With a single digit, the text before that digit is returned, not the digit.
-				return psStr.Substring(0, loMatches[0].Index);
+				// With a single digit, that digit is returned.
+				return psStr.Substring(loMatches[0].Index, 1);
 			}
 			// Keeps the text from the first digit through the last digit. For example, "ab12cd3x"
 			// gives "12cd3".

@@ -22,8 +22,8 @@ namespace QUADATO.Harness.Common.StringComparer
         #region private fields
         #region readonly
         /// <summary>
-        /// Static caches keyed by culture name are plain dictionaries, so concurrent first access
-        /// from several threads is not synchronised.
+        /// Static caches keyed by culture name are plain dictionaries, each locked while it is read
+        /// or filled.
         /// </summary>
         private static Dictionary<String, StringTimeComparer> _TimeComparers;
         private static Dictionary<String, StringDateComparer> _DateComparers;
@@ -171,16 +171,19 @@ namespace QUADATO.Harness.Common.StringComparer
             var lsKey = loStringBuilder.ToString();
             // Instances are shared between callers through this cache, so a returned comparer must
             // not be modified.
-            if (_RegularComparers.ContainsKey(lsKey))
+            lock (_RegularComparers)
             {
-                return _RegularComparers[lsKey];
-            }
-            else
-            {
-                var loComparer = new StringTextNumberComparer(Separators, Culture, ShorterIsSmaller, NumberBeforeText);
-                _RegularComparers.Add(lsKey, loComparer);
+                if (_RegularComparers.ContainsKey(lsKey))
+                {
+                    return _RegularComparers[lsKey];
+                }
+                else
+                {
+                    var loComparer = new StringTextNumberComparer(Separators, Culture, ShorterIsSmaller, NumberBeforeText);
+                    _RegularComparers.Add(lsKey, loComparer);
 
-                return loComparer;
+                    return loComparer;
+                }
             }
         }
 
@@ -436,53 +439,68 @@ namespace QUADATO.Harness.Common.StringComparer
         {
             // Cache key is the culture name only, so two CultureInfo objects with the same name
             // but different user overrides share one comparer.
-            if (!_TimeComparers.ContainsKey(Culture.Name))
+            lock (_TimeComparers)
             {
-                var loComparer = new StringTimeComparer(Culture);
-                _TimeComparers.Add(Culture.Name, loComparer);
-                return loComparer;
+                if (!_TimeComparers.ContainsKey(Culture.Name))
+                {
+                    var loComparer = new StringTimeComparer(Culture);
+                    _TimeComparers.Add(Culture.Name, loComparer);
+                    return loComparer;
+                }
+                return _TimeComparers[Culture.Name];
             }
-            return _TimeComparers[Culture.Name];
         }
         internal static StringDateComparer DateComparerGetOrCreateNew(CultureInfo Culture)
         {
-            if (!_DateComparers.ContainsKey(Culture.Name))
+            lock (_DateComparers)
             {
-                var loComparer = new StringDateComparer(Culture);
-                _DateComparers.Add(Culture.Name, loComparer);
-                return loComparer;
+                if (!_DateComparers.ContainsKey(Culture.Name))
+                {
+                    var loComparer = new StringDateComparer(Culture);
+                    _DateComparers.Add(Culture.Name, loComparer);
+                    return loComparer;
+                }
+                return _DateComparers[Culture.Name];
             }
-            return _DateComparers[Culture.Name];
         }
         internal static StringDateTimeComparer DateTimeComparerGetOrCreateNew(CultureInfo Culture)
         {
-            if (!_DateTimeComparers.ContainsKey(Culture.Name))
+            lock (_DateTimeComparers)
             {
-                var loComparer = new StringDateTimeComparer(Culture);
-                _DateTimeComparers.Add(Culture.Name, loComparer);
-                return loComparer;
+                if (!_DateTimeComparers.ContainsKey(Culture.Name))
+                {
+                    var loComparer = new StringDateTimeComparer(Culture);
+                    _DateTimeComparers.Add(Culture.Name, loComparer);
+                    return loComparer;
+                }
+                return _DateTimeComparers[Culture.Name];
             }
-            return _DateTimeComparers[Culture.Name];
         }
         private static StringNumberComparer NumberComparerGetOrCreateNew(CultureInfo Culture)
         {
-            if (!_NumberComparers.ContainsKey(Culture.Name))
+            lock (_NumberComparers)
             {
-                var loComparer = new StringNumberComparer(Culture);
-                _NumberComparers.Add(Culture.Name, loComparer);
-                return loComparer;
+                if (!_NumberComparers.ContainsKey(Culture.Name))
+                {
+                    var loComparer = new StringNumberComparer(Culture);
+                    _NumberComparers.Add(Culture.Name, loComparer);
+                    return loComparer;
+                }
+                return _NumberComparers[Culture.Name];
             }
-            return _NumberComparers[Culture.Name];
         }
         private static StringIntegerComparer IntegerComparerGetOrCreateNew(CultureInfo Culture)
         {
-            if (!_IntegerComparers.ContainsKey(Culture.Name))
+            lock (_IntegerComparers)
             {
-                var loComparer = new StringIntegerComparer(Culture);
-                _IntegerComparers.Add(Culture.Name, loComparer);
-                return loComparer;
+                if (!_IntegerComparers.ContainsKey(Culture.Name))
+                {
+                    var loComparer = new StringIntegerComparer(Culture);
+                    _IntegerComparers.Add(Culture.Name, loComparer);
+                    return loComparer;
+                }
+                return _IntegerComparers[Culture.Name];
             }
-            return _IntegerComparers[Culture.Name];
         }
         #endregion
     }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Globalization;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -15,7 +16,7 @@ namespace QUADATO.Harness.Common.StringComparer
         #region fields
         /// <summary>
         /// The regex and format-order caches are static, keyed by culture name, and filled lazily
-        /// without locking.
+        /// under their own locks.
         /// </summary>
         private static Regex _StatRegexNumber;
         private static Dictionary<String, Regex> _StatRegexDates;
@@ -58,8 +59,8 @@ namespace QUADATO.Harness.Common.StringComparer
                     "DateComparer.Compare :: {0} -> '{1}' [{2}]"
                     , Y, laY != null && laY.Length > 0 ? laY.toString() : "null", Culture.Name
                     );
-            // Anything that is not a full year-month-day triple compares as equal, so unparseable
-            // dates keep no defined order against each other or against valid dates.
+            // Anything that is not a full year-month-day triple sorts before the valid dates, as in
+            // SortDate, and equal to other unparseable strings.
             if (laX.Length == 3 && laY.Length == 3)
             {
                 for (Int32 i = 0; i < laX.Length; i++)
@@ -71,7 +72,7 @@ namespace QUADATO.Harness.Common.StringComparer
                 }
                 return 0;
             }
-            return 0;
+            return (laX.Length == 3) ? 1 : ((laY.Length == 3) ? -1 : 0);
         }
 
         /// <summary>
@@ -166,10 +167,10 @@ namespace QUADATO.Harness.Common.StringComparer
                 MyD <-  ->
              */
             #endregion
-            var matches = _StatRegexNumber.Matches(Date);
-            // Exactly three digit runs are required; anything else returns the shared empty array,
-            // which Compare treats as equal to everything.
-            if (matches.Count == 3)
+            var matches = _StatRegexNumber.Matches(Date ?? string.Empty);
+            // Exactly three digit runs that fit an int are required; anything else returns the
+            // shared empty array, which Compare sorts before the valid dates.
+            if (matches.Count == 3 && matches.Cast<Match>().All(m => int.TryParse(m.Value, out _)))
             {
                 var result = new Int32[] { int.Parse(matches[0].Value), int.Parse(matches[1].Value), int.Parse(matches[2].Value) };
                 // A first value above 31 can only be a year, so it stays in front and only month
@@ -214,21 +215,27 @@ namespace QUADATO.Harness.Common.StringComparer
         }
         internal static Regex GetRegex(CultureInfo Culture)
         {
-            if (!_StatRegexDates.ContainsKey(Culture.Name))
+            lock (_StatRegexDates)
             {
-                var _RegexDate = new Regex(CreateDateRegex(Culture), RegexOptions.Compiled);
-                _StatRegexDates.Add(Culture.Name, _RegexDate);
+                if (!_StatRegexDates.ContainsKey(Culture.Name))
+                {
+                    var _RegexDate = new Regex(CreateDateRegex(Culture), RegexOptions.Compiled);
+                    _StatRegexDates.Add(Culture.Name, _RegexDate);
+                }
+                return _StatRegexDates[Culture.Name];
             }
-            return _StatRegexDates[Culture.Name];
         }
         internal static Regex GetBackupRegex(CultureInfo Culture)
         {
-            if (!_BackupRegexDates.ContainsKey(Culture.Name))
+            lock (_BackupRegexDates)
             {
-                var _RegexDate = new Regex(CreateBackupDateRegex(Culture), RegexOptions.Compiled);
-                _BackupRegexDates.Add(Culture.Name, _RegexDate);
+                if (!_BackupRegexDates.ContainsKey(Culture.Name))
+                {
+                    var _RegexDate = new Regex(CreateBackupDateRegex(Culture), RegexOptions.Compiled);
+                    _BackupRegexDates.Add(Culture.Name, _RegexDate);
+                }
+                return _BackupRegexDates[Culture.Name];
             }
-            return _BackupRegexDates[Culture.Name];
         }
 
         /// <summary>
@@ -238,12 +245,15 @@ namespace QUADATO.Harness.Common.StringComparer
         /// <returns>dateFormat</returns>
         internal static DateFormatOrder GetYmd(CultureInfo Culture)
         {
-            if (!_StatYmdOrders.ContainsKey(Culture.Name))
+            lock (_StatYmdOrders)
             {
-                var result = ParseYearFirstMonthBeforeDay(Culture);
-                _StatYmdOrders.Add(Culture.Name, result);
+                if (!_StatYmdOrders.ContainsKey(Culture.Name))
+                {
+                    var result = ParseYearFirstMonthBeforeDay(Culture);
+                    _StatYmdOrders.Add(Culture.Name, result);
+                }
+                return _StatYmdOrders[Culture.Name];
             }
-            return _StatYmdOrders[Culture.Name];
         }
         
         private static String CreateDateRegex(CultureInfo Culture)

@@ -41,13 +41,13 @@ namespace QUADATO.Harness.Common.StringComparer
                     "DateTimeComparer.Compare :: {0} -> '{1}' [{2}]"
                     , y, laY != null && laY.Length > 0 ? laY.toString() : "null", Culture.Name
                     );
-            // At least five fields are required; unparseable values yield the empty array and
-            // compare as equal to everything.
+            // At least five fields are required; unparseable values yield the empty array, which
+            // sorts before the valid values, as in SortDateTime, and equal to other such values.
             if (laX.Length >= 5 && laY.Length >= 5)
             {
                 return NumberSequenceComparer.Compare(laX, laY);
             }
-            return 0;
+            return (laX.Length >= 5) ? 1 : ((laY.Length >= 5) ? -1 : 0);
         }
 
         /// <summary> Parsing manual com Length e culture </summary>

@@ -27,11 +27,16 @@ namespace QUADATO.Harness.Common.StringComparer
 
       double? xDouble1 = null, xDouble2 = null, yDouble1 = null, yDouble2 = null;
 
-      // Only positions present in both strings are scanned, so numbers past the shorter string are
-      // ignored.
-      for (int i = 0, length = Math.Min(xDoubles.length, yDoubles.length); i < length; i++)
+      // Both strings are scanned to their ends; at the step past the longer one a single number
+      // becomes the range from it to itself, e.g. "800" is 800-800.
+      for (int i = 0, length = Math.Max(xDoubles.length, yDoubles.length); i <= length; i++)
       {
-        if (xDoubles[i].Item1)
+        if (i == length)
+        {
+          xDouble2 = xDouble2 ?? xDouble1;
+          yDouble2 = yDouble2 ?? yDouble1;
+        }
+        if (i < xDoubles.length && xDoubles[i].Item1)
         {
           if (!xDouble1.HasValue)
           {
@@ -42,7 +47,7 @@ namespace QUADATO.Harness.Common.StringComparer
             xDouble2 = xDoubles[i].Item3;
           }
         }
-        if (yDoubles[i].Item1)
+        if (i < yDoubles.length && yDoubles[i].Item1)
         {
           if (!yDouble1.HasValue)
           {
@@ -75,7 +80,7 @@ namespace QUADATO.Harness.Common.StringComparer
           return 1;
         }
       }
-      // Fewer than two numbers on either side leaves the order undecided.
+      // No number on either side leaves the order undecided.
       return 0;
     }
 

@@ -46,7 +46,8 @@ namespace QUADATO.Harness.Common.StringComparer
     #region IComparer<string> Members
 
     /// <summary>
-    /// Times that fail to parse become empty arrays, and any comparison with one of them returns 0.
+    /// Times that fail to parse become empty arrays, which sort before the valid times, as in
+    /// SortTime, and equal to each other.
     /// </summary>
     public int Compare(string X, string Y)
     {
@@ -76,7 +77,7 @@ namespace QUADATO.Harness.Common.StringComparer
         }
         return 0;
       }
-      return 0;
+      return (xTime.Length > 0) ? 1 : ((yTime.Length > 0) ? -1 : 0);
     }
 
 
@@ -141,39 +142,48 @@ namespace QUADATO.Harness.Common.StringComparer
     }
 
     /// <summary>
-    /// Caches one compiled regex per culture name; the static dictionaries have no locking, so
-    /// concurrent first use across threads can race.
+    /// Caches one compiled regex per culture name; each static dictionary is locked while it is
+    /// read or filled.
     /// </summary>
     internal static Regex GetRegex(CultureInfo Culture)
     {
-      if (_StatRegexTimes.ContainsKey(Culture.Name) == false)
+      lock (_StatRegexTimes)
       {
-        Regex oRegex = new Regex(StringTimeComparer.createTimeRegex(Culture), RegexOptions.Compiled);
-        _StatRegexTimes.Add(Culture.Name, oRegex);
+        if (_StatRegexTimes.ContainsKey(Culture.Name) == false)
+        {
+          Regex oRegex = new Regex(StringTimeComparer.createTimeRegex(Culture), RegexOptions.Compiled);
+          _StatRegexTimes.Add(Culture.Name, oRegex);
+        }
+        return _StatRegexTimes[Culture.Name];
       }
-      return _StatRegexTimes[Culture.Name];
     }
 
     private static Regex GetRegexAM(CultureInfo Culture)
     {
-      if (_StatRegexAMs.ContainsKey(Culture.Name) == false)
+      lock (_StatRegexAMs)
       {
-        // The designator becomes a regex pattern unescaped, so regex characters in it change the
-        // match; an empty designator would match any text, so ParseTimeManual skips it.
-        Regex oRegex = new Regex("(?i)" + Culture.DateTimeFormat.AMDesignator.ToUpper(), RegexOptions.Compiled);
-        _StatRegexAMs.Add(Culture.Name, oRegex);
+        if (_StatRegexAMs.ContainsKey(Culture.Name) == false)
+        {
+          // The designator becomes a regex pattern unescaped, so regex characters in it change the
+          // match; an empty designator would match any text, so ParseTimeManual skips it.
+          Regex oRegex = new Regex("(?i)" + Culture.DateTimeFormat.AMDesignator.ToUpper(), RegexOptions.Compiled);
+          _StatRegexAMs.Add(Culture.Name, oRegex);
+        }
+        return _StatRegexAMs[Culture.Name];
       }
-      return _StatRegexAMs[Culture.Name];
     }
 
     private static Regex GetRegexPM(CultureInfo Culture)
     {
-      if (_StatRegexPMs.ContainsKey(Culture.Name) == false)
+      lock (_StatRegexPMs)
       {
-        Regex oRegex = new Regex("(?i)" + Culture.DateTimeFormat.PMDesignator.ToUpper(), RegexOptions.Compiled);
-        _StatRegexPMs.Add(Culture.Name, oRegex);
+        if (_StatRegexPMs.ContainsKey(Culture.Name) == false)
+        {
+          Regex oRegex = new Regex("(?i)" + Culture.DateTimeFormat.PMDesignator.ToUpper(), RegexOptions.Compiled);
+          _StatRegexPMs.Add(Culture.Name, oRegex);
+        }
+        return _StatRegexPMs[Culture.Name];
       }
-      return _StatRegexPMs[Culture.Name];
     }
 
     internal static string createTimeRegex(CultureInfo poCulture)

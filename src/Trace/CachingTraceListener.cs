@@ -17,14 +17,18 @@ namespace QUADATO.Harness.Common.Trace
             _msgs = new Queue< string >( 100 );
         }
 
+        // Writes and reads lock the listener, as the trace classes do around a listener that is
+        // not thread safe.
         public override void Write( string message )
         {
-            _msgs.Enqueue( message );
+            lock ( this )
+                _msgs.Enqueue( message );
         }
 
         public override void WriteLine( string message )
         {
-            _msgs.Enqueue( message + Environment.NewLine );
+            lock ( this )
+                _msgs.Enqueue( message + Environment.NewLine );
         }
 
         /// <summary>
@@ -39,12 +43,15 @@ namespace QUADATO.Harness.Common.Trace
         {
             var sb = new System.Text.StringBuilder();
 
-            foreach ( var o in _msgs )
+            lock ( this )
             {
-                sb.Append( o );
-            }
+                foreach ( var o in _msgs )
+                {
+                    sb.Append( o );
+                }
 
-            _msgs.Clear();
+                _msgs.Clear();
+            }
             return sb.ToString();
         }
 

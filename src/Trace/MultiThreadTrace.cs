@@ -63,10 +63,18 @@ namespace QUADATO.Harness.Common.Trace
             var newActivityId = Guid.NewGuid();
             System.Diagnostics.Trace.CorrelationManager.ActivityId = newActivityId;
             _actInfoByGuid[ newActivityId ] = info;
-            activity();
-            System.Diagnostics.Trace.CorrelationManager.ActivityId = oldActivityId;
+            // The outer activity comes back, and Stop is traced, also when activity() throws.
+            try
+            {
+                activity();
+            }
+            finally
+            {
+                System.Diagnostics.Trace.CorrelationManager.ActivityId = oldActivityId;
+                _actInfoByGuid.TryRemove( newActivityId, out _ );
 
-            TraceEvent( System.Diagnostics.TraceEventType.Stop, info );
+                TraceEvent( System.Diagnostics.TraceEventType.Stop, info );
+            }
         }
 
         /// <summary>

@@ -17,9 +17,10 @@ namespace QUADATO.Harness.Common.Utils
             var match = Regex.Match(name ?? "", pattern, RegexOptions.IgnoreCase);
             var baseName = name ?? "";
 
-            if (match.Success)
+            // An index too large for an int is kept as part of the base name.
+            if (match.Success && int.TryParse(match.Groups[3].Value, out var index))
             {
-                startNum = int.Parse(match.Groups[3].Value);
+                startNum = index;
                 baseName = match.Groups[1].Value;
             }
 

@@ -37,10 +37,12 @@ namespace QUADATO.Harness.Common.Utils
 
         public static void GetDPIRatio(Control c, out double x, out double y)
         {
-            // The ratio is against the 96 DPI baseline, for example 144 DPI gives 1.5. The
-            // Graphics objects created here are not disposed.
-            x = System.Drawing.Graphics.FromHwnd(c.Handle).DpiX / 96d;
-            y = System.Drawing.Graphics.FromHwnd(c.Handle).DpiY / 96d;
+            // The ratio is against the 96 DPI baseline, for example 144 DPI gives 1.5.
+            using (var graphics = System.Drawing.Graphics.FromHwnd(c.Handle))
+            {
+                x = graphics.DpiX / 96d;
+                y = graphics.DpiY / 96d;
+            }
         }
     }
 }

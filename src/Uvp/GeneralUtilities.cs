@@ -38,8 +38,11 @@ namespace QUADATO.Harness.Common.Uvp
 			if (Source == null)
 				return null;
 
-			// Index 0 is read before any count check, so an empty list throws here instead of
-			// returning an empty array. A null first element also throws.
+			// An empty list has no common type and gives an empty object array.
+			if (Source.Count == 0)
+				return Source.ToArray();
+
+			// A null first element throws here.
 			TypeToUse = Source[0].GetType();
 
 			// look at ea item to find common ancestor
@@ -63,8 +66,13 @@ namespace QUADATO.Harness.Common.Uvp
 				}
 				else
 				{
+					// Siblings: go up from TypeToUse to the first base CurType also descends from.
+					while (!ReflectionUtilities.IsTypeOrDescendant(CurType, TypeToUse))
+						TypeToUse = TypeToUse.BaseType;
+
 					// have hit Object; that's as high as it goes
-					return Source.ToArray();
+					if (TypeToUse == typeof(object))
+						return Source.ToArray();
 				}
 			}
 
@@ -88,10 +96,9 @@ namespace QUADATO.Harness.Common.Uvp
 		/// <returns></returns>
         public static List<Assembly> GetAssemblies(Assembly StartupAssembly)
         {
-            // Holds full names of assemblies already loaded. The startup assembly itself is never
-            // added, so a reference back to it loads it again and adds it to the result a second
-            // time.
-            List<string> namesList = new List<string>();
+            // Holds full names of assemblies already loaded, the startup assembly's among them, so
+            // a reference back to it does not add it a second time.
+            List<string> namesList = new List<string> { StartupAssembly.FullName };
             Stack<Assembly> loadingStack = new Stack<Assembly>();
             List<Assembly> assemblies = new List<Assembly>();
 

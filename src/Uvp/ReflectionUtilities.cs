@@ -76,12 +76,12 @@ namespace QUADATO.Harness.Common.Uvp
 			if (requirements.HasFlag(PropertyFlags.OnlyDirectMembers) && (type != property.DeclaringType))
 				return null;
 
-			// GetMethod and SetMethod also return non-public accessors, so a private getter or
-			// setter still passes these checks.
-			if (requirements.HasFlag(PropertyFlags.GetterRequired) && (property.GetMethod == null))
+			// GetGetMethod and GetSetMethod return only public accessors, so a private getter or
+			// setter fails these checks.
+			if (requirements.HasFlag(PropertyFlags.GetterRequired) && (property.GetGetMethod() == null))
 				return null;
 
-			if (requirements.HasFlag(PropertyFlags.SetterRequired) && (property.SetMethod == null))
+			if (requirements.HasFlag(PropertyFlags.SetterRequired) && (property.GetSetMethod() == null))
 				return null;
 
 			return property;
@@ -152,8 +152,9 @@ namespace QUADATO.Harness.Common.Uvp
 			if ((property == null) || (attributeType == null))
 				return null;
 
-			// Inherited attributes are included. As above, several matches yield null.
-			var attributes = property.GetCustomAttributes(attributeType, true);
+			// Inherited attributes are included; PropertyInfo.GetCustomAttributes would ignore the
+			// inherit flag. As above, several matches yield null.
+			var attributes = Attribute.GetCustomAttributes(property, attributeType, true);
 			if (attributes.Length == 1)
 				return attributes[0] as Attribute;
 
@@ -181,9 +182,9 @@ namespace QUADATO.Harness.Common.Uvp
 				// Runs backwards so that RemoveAt does not shift the elements not yet visited.
 				for (var i = allProps.Count-1; i >= 0; i--)
 				{
-					//Remove properties without get accessor
+					//Remove properties without get accessor, public or not
 					var prop = allProps[i];
-					if (prop.GetGetMethod() == null)
+					if (prop.GetGetMethod(true) == null)
 					{
 						allProps.RemoveAt(i);
 						continue;
@@ -421,8 +422,10 @@ namespace QUADATO.Harness.Common.Uvp
             if (result == null)
             {
                 // Looked up by metadata name; a type that implements IEnumerable<T> for several T
-                // throws AmbiguousMatchException here.
-                result = enumerationImplementer.GetInterface("IEnumerable`1");
+                // throws AmbiguousMatchException here. The interface itself does not list itself.
+                result = enumerationImplementer.IsGenericType && enumerationImplementer.GetGenericTypeDefinition() == typeof(IEnumerable<>)
+                    ? enumerationImplementer
+                    : enumerationImplementer.GetInterface("IEnumerable`1");
 
                 if (result == null)
                 {

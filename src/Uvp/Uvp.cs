@@ -749,7 +749,7 @@ namespace QUADATO.Harness.Common.Uvp
 
         public string UiDescription => _uvpAttribute.UiDescription;
 
-        public System.Type ReturnType => Property.GetGetMethod()?.ReturnType;
+        public System.Type ReturnType => Property.GetGetMethod(true)?.ReturnType;
 
         public System.Type ReturnTypeAsSingleType
         {
@@ -757,8 +757,8 @@ namespace QUADATO.Harness.Common.Uvp
             {
                 System.Type returnType = ReturnType;
                 // For a collection type this gives the element type, such as the item type of a
-                // list; a null ReturnType for a property without a public getter is passed to the
-                // helper unchanged.
+                // list; a null ReturnType for a property without a getter is passed to the helper
+                // unchanged.
                 if (ReflectionUtilities.IsEnumerable(returnType))
                 {
                     returnType = ReflectionUtilities.GetEnumeratedType(returnType);

@@ -51,7 +51,7 @@ namespace QUADATO.Harness.Common.Tests
         }
 
         [Fact]
-        public void AsyncResult_WorkThatThrows_CompletesWithTheDefaultResultAndTheProcessGoesOn()
+        public void AsyncResult_WorkThatThrows_EndsWithoutEndingTheProcess()
         {
             // The test host outlives an exception on a pool thread, a caller's process does not:
             // the work runs in a program of its own.
@@ -66,9 +66,17 @@ namespace QUADATO.Harness.Common.Tests
                     {
                         var noArgument = AsyncResult<int>.BeginOperation(null, null, () => { throw new System.InvalidOperationException(); });
                         var withArgument = AsyncResult<string, int>.BeginOperation(null, null, int.Parse, ""not a number"");
-                        int results = AsyncResult<int>.EndOperation(noArgument) + AsyncResult<string, int>.EndOperation(withArgument);
+                        int result = AsyncResult<int>.EndOperation(noArgument);
+                        try
+                        {
+                            AsyncResult<string, int>.EndOperation(withArgument);
+                            return 1;
+                        }
+                        catch (System.FormatException)
+                        {
+                        }
                         System.Threading.Thread.Sleep(500);
-                        return results == 0 ? 42 : 1;
+                        return result == 0 ? 42 : 1;
                     }
                 }");
             Assert.Empty(compiled.Errors);

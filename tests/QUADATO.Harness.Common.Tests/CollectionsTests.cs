@@ -55,6 +55,9 @@ namespace QUADATO.Harness.Common.Tests
             Assert.True(root.TryAddChild(child));
             Assert.False(root.TryAddChild(child));
             Assert.Same(child, Assert.Single(root));
+            var byData = new ConcurrentDictionaryTree<string>("root", Comparers.EqualityFactory.Create<ConcurrentDictionaryTree<string>>((a, b) => a.Data == b.Data, t => t.Data.GetHashCode()));
+            Assert.True(byData.TryAddChild(child));
+            Assert.Same(child, byData.GetOrAddChild(new ConcurrentDictionaryTree<string>("child")));
 
             Pair<int, string> pair = Tuple.Create(1, "one");
             Assert.Equal(new Pair<int, string>(1, "one"), pair);

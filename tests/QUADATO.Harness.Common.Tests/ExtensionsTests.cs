@@ -8,6 +8,8 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using QUADATO.Harness.Common.Extensions;
+using QUADATO.Harness.Common.Interfaces;
+using QUADATO.Harness.Common.IoC;
 using QUADATO.Harness.Common.Reflection;
 using QUADATO.Harness.Common.Utils;
 using Xunit;
@@ -18,6 +20,23 @@ namespace QUADATO.Harness.Common.Tests
     {
         [Flags]
         private enum Pins { None = 0, A = 1, B = 2 }
+
+        /// <summary>
+        /// Records the calls a progress display gets.
+        /// </summary>
+        private class ProgressLog : IProgress
+        {
+            public readonly List<string> Calls = new List<string>();
+            public void BeginProgress(string caption, bool cancellable) => Calls.Add("begin " + caption + " " + cancellable);
+            public int AddProgress() { Calls.Add("add"); return 1; }
+            public void RemoveProgress(int progressId) => Calls.Add("remove " + progressId);
+            public void DoProgress(float value, string progressCaption, int progressId = 0) { }
+            public void DoProgressSynchronously(float value, string progressCaption, int progressId = 0) { }
+            public void EndProgress() => Calls.Add("end");
+            public void SetCancelable(bool cancelable) { }
+            public bool IsCancelled => false;
+            public float GetProgress(int index) => 0;
+        }
 
         [Fact]
         public void ExtensionHelpers_KeepTheirRules()
@@ -36,6 +55,7 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal(-1, sequence.IndexOf(new StringBuilder("x")));
             Assert.Empty(((int[])null).EmptyIfNull());
             Assert.Equal(new[] { 2, 3 }, new[] { 1, 2, 3, 4 }.Skip(1, 1));
+            Assert.Null(new string[0].MinElement(t => t.Length));
             Assert.Null(new Dictionary<string, string>().TryGet("missing"));
 
             var element = XElement.Parse("<part id='7'><name>P</name></part>");
@@ -46,6 +66,7 @@ namespace QUADATO.Harness.Common.Tests
             var bytes = "Žluť".ToByteArrayWithLength32(Encoding.UTF8);
             Assert.Equal("Žluť", bytes.ReadStringWithLength32(0, Encoding.UTF8));
             Assert.Equal("FF0A", new byte[] { 255, 10 }.ToHexString(true));
+            Assert.Equal("FFFFFFFE", (-2).ToHexString());
             Assert.Equal(IPAddress.Parse("10.0.0.7"), IPAddress.Parse("10.0.0.7").ToByteArrayIPv4().ReadIPAddressIPv4(0));
             Assert.True(100000.0.EqualsRelative(100001.0));
             Assert.False(1.0.EqualsRelative(1.1));
@@ -61,6 +82,26 @@ namespace QUADATO.Harness.Common.Tests
             second.Disposed += (s, e) => disposed++;
             first.WithDisposable(second).Dispose();
             Assert.Equal(2, disposed);
+        }
+
+        [Fact]
+        public void WithProgress_ShowsAndEndsTheProgressHoweverTheWalkEnds()
+        {
+            var progress = new ProgressLog();
+            SimpleIoCContainer.RegisterConstant(typeof(IProgress), progress);
+            try
+            {
+                Assert.Equal(new[] { 1, 2 }, new[] { 1, 2 }.WithProgress("Copy", cancellable: false));
+                foreach (var item in new[] { 1, 2 }.WithProgress("Move"))
+                    break;
+                foreach (var item in new[] { 1, 2 }.WithSubProgress(progress))
+                    break;
+                Assert.Equal(new[] { "begin Copy False", "end", "begin Move True", "end", "add", "remove 1" }, progress.Calls);
+            }
+            finally
+            {
+                SimpleIoCContainer.DeRegister(typeof(IProgress));
+            }
         }
 
         [Fact]

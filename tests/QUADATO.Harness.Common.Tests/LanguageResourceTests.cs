@@ -82,6 +82,7 @@ namespace QUADATO.Harness.Common.Tests
             Tips = new ToolTip(Components);
             var main = new MainMenu { Name = "mainMenu" };
             File.MenuItems.Add(Exit);
+            File.MenuItems.Add(new MenuItem("-"));
             main.MenuItems.Add(File);
             Menu = main;
             Context.Items.Add(Copy);
@@ -133,7 +134,7 @@ namespace QUADATO.Harness.Common.Tests
                 Assert.Equal("CTRL+SHIFT+F5", lrs.ShortCut(Keys.Control | Keys.Shift | Keys.F5));
 
                 var document = new XmlDocument();
-                document.LoadXml("<XmlTexts-STRINGS>" + Translations.Xml(("close", "Close", "Schließen")) + "</XmlTexts-STRINGS>");
+                document.LoadXml("<XmlTexts-STRINGS>" + Translations.Xml(("close", "Close", "Schließen")).Replace("<item>", "<!-- exit --><item>") + "</XmlTexts-STRINGS>");
                 lrs.AddProvider(new XMLElementProvider(document.DocumentElement));
                 lrs.Language = Language.German;
                 Assert.Equal("Schließen", lrs["XmlTexts", "close", "?"]);
@@ -162,6 +163,14 @@ namespace QUADATO.Harness.Common.Tests
                 Assert.Equal("Part", form.Column.Text);
                 Assert.Equal("Store", form.Save.Text);
             }
+
+            // A recipe given with the provider is used for its namespace.
+            LRS.Instance.AddProvider(new ResourceProvider(new[] { "RecipeTexts" }, new[] { Translations.Xml(("OrderForm.ok#AccessibleName", "Accept button", "Annehmen")) }),
+                Recipe.Load("<Recipe xmlns='QUADATO.Harness.Core.LangRes.Recipe'><Step ClassName='System.Windows.Forms.Button'><Definition>AccessibleName</Definition></Step></Recipe>"));
+            using (var form = new OrderForm("RecipeTexts"))
+            {
+                Assert.Equal("Accept button", form.Ok.AccessibleName);
+            }
         }
 
         [Fact]
@@ -186,6 +195,7 @@ namespace QUADATO.Harness.Common.Tests
         [Fact]
         public void RecipePathEndingInAKeyedIndex_SetsTheIndexedItems()
         {
+            Recipe.DefaultRecipe.MergeWith(Recipe.Load("<Recipe xmlns='QUADATO.Harness.Core.LangRes.Recipe'/>"));
             Recipe.DefaultRecipe.MergeWith(Recipe.Load(
                 "<Recipe xmlns='QUADATO.Harness.Core.LangRes.Recipe'><Step ClassName='" + typeof(LinesControl).FullName +
                 "'><Definition>Lines[Length]</Definition></Step></Recipe>"));

@@ -1,7 +1,9 @@
 using System;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Microsoft.CSharp;
 using QUADATO.Harness.Common.Extensions;
 using QUADATO.Harness.Common.Plugins;
 using QUADATO.Harness.Common.Trace;
@@ -34,6 +36,22 @@ namespace QUADATO.Harness.Common.Tests
 
             Assert.Equal(new[] { nameof(Cable) }, DynamicLoader.GetTypesFromDirectory<Part>(Folder, TestAssembly).Select(t => t.First.Name));
             Assert.Equal("QUADATO.Harness.PartBrowser.dll", PluginTranslator.Instance.GetCorrectPluginInfo(new PluginInfo("plgPartBrowser.dll", "X")).Assembly);
+        }
+
+        [Fact]
+        public void DynamicLoader_APluginThatCannotBeCreated_LeavesTheOtherFilesPlugins()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "plugins-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (var (file, constructor) in new[] { ("plgBad.dll", "public Descriptor(int version) { }"), ("plgGood.dll", "") })
+            {
+                var options = new CompilerParameters(new[] { typeof(IPluginDescriptor).Assembly.Location }, Path.Combine(dir, file));
+                var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(options, "public class Descriptor : QUADATO.Harness.Common.Plugins.IPluginDescriptor { " +
+                    constructor + " public string PluginName { get { return \"" + file + "\"; } } public string PluginDescription { get { return \"\"; } } public int PluginVersion { get { return 1; } } }");
+                Assert.Empty(compiled.Errors);
+            }
+            Assert.Equal("plgGood.dll", Assert.Single(DynamicLoader.GetPluginsFromDirectory<IPluginDescriptor>(dir)).First.PluginName);
+            Directory.Delete(dir, true);
         }
 
         [Fact]

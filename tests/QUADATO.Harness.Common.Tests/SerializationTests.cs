@@ -69,6 +69,27 @@ namespace QUADATO.Harness.Common.Tests
         }
     }
 
+    [SerializedClassAttribute("ghostfitting")]
+    public class GhostFitting : IWithRemovedFieldsGhost
+    {
+        [Serialized("name")] public string Name;
+        public string Note;
+
+        public IVersionDeserializer RemovedFieldHandler { get; } = new RemovedFieldHandler();
+
+        public GhostFitting()
+        {
+            this.AddRemovedField("note", typeof(string), value => Note = (string)value);
+        }
+    }
+
+    [SerializedClassAttribute("gauge")]
+    public class Gauge : ISelfDeserialized
+    {
+        [Serialized("mm")] public double Mm;
+        public System.Collections.IDictionary GetSerializedMembers() => new System.Collections.Hashtable { { "mm", Mm } };
+    }
+
     [SerializedClassAttribute("reading")]
     public class Reading
     {
@@ -146,6 +167,8 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal(new Dictionary<string, string> { { "bolt", "12" } }, back.Stock);
             Assert.Equal(graph.Id, back.Id);
             Assert.Equal(graph.Blob.Data, back.Blob.Data);
+            // A self-deserialized class goes as its member table.
+            Assert.Equal(2.5, RoundTrip<Gauge>(new BinFormatter(), new Gauge { Mm = 2.5 }, out _).Mm);
         }
 
         [Fact]
@@ -212,6 +235,22 @@ namespace QUADATO.Harness.Common.Tests
                 writer.Write("125");
                 stream.Position = 0;
                 Assert.Equal(12.5, ((Fitting)new BinFormatter().Deserialize(stream)).Size);
+            }
+
+            // A ghost's tags are its removed fields or, when not removed, its current members.
+            using (var stream = new MemoryStream())
+            {
+                var writer = new BinaryWriter(stream);
+                writer.Write("ghostfitting");
+                writer.Write(2);
+                writer.Write("name");
+                writer.Write("G1");
+                writer.Write("note");
+                writer.Write("old");
+                stream.Position = 0;
+                var ghost = (GhostFitting)new BinFormatter().Deserialize(stream);
+                Assert.Equal("G1", ghost.Name);
+                Assert.Equal("old", ghost.Note);
             }
         }
 

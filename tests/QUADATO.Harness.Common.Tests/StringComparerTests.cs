@@ -47,6 +47,12 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal(new[] { "1,5", "2", "10,25" }, SC.SortNumber(new[] { "2", "10,25", "1,5" }, de));
             Assert.Equal(new[] { "9", "10", "100" }, SC.SortInteger(new[] { "100", "9", "10" }, us));
             Assert.Equal(new[] { "no", "false", "True" }, new[] { "True", "no", "false" }.OrderBy(s => s, SC.StringBoolComparer));
+
+            // Text that is no date or time sorts before the valid values, the same way each time.
+            Assert.True(SC.DateComparerByCulture(us).Compare("n/a", "01/15/2020") < 0);
+            Assert.True(SC.DateComparerByCulture(us).Compare("01/15/2020", "n/a") > 0);
+            Assert.True(SC.TimeComparerByCulture(us).Compare("1:00 PM", "later") > 0);
+            Assert.True(SC.DateTimeComparerByCulture(de).Compare("n/a", "01.02.2020 08:00") < 0);
         }
 
         [Fact]
@@ -76,6 +82,14 @@ namespace QUADATO.Harness.Common.Tests
             Assert.Equal(2, matches.CountBetween(0, 4, true, true));
             Assert.Equal(1, matches.CountBetween(0, 4, true, false));
             Assert.Equal(1, matches.CountBetween(0, 4, false, true));
+        }
+
+        [Fact]
+        public void TrimHelpers_TrimEveryCopyAtBothEndsAndFindTheDigits()
+        {
+            Assert.Equal("a", "--a--".TrimStrings("-"));
+            Assert.Equal("5", "ab5x".TrimToNumbers());
+            Assert.Equal("12cd3", "ab12cd3x".TrimToNumbers());
         }
 
         [Fact]

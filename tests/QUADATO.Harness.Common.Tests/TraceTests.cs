@@ -47,6 +47,12 @@ namespace QUADATO.Harness.Common.Tests
                 Trace.Trace.Instance.TraceActivity(() => Trace.Trace.Instance.TraceEvent(TraceEventType.Information, "inside"), "job");
                 Assert.Equal(new[] { "Warning pump 2 hot", "Start job", "Information inside", "Stop job" }, listener.Lines);
                 Assert.Null(listener.Activity);
+
+                // An activity that throws still ends: Stop is traced and later events are outside it.
+                Assert.Throws<InvalidOperationException>(() => Trace.Trace.Instance.TraceActivity(() => throw new InvalidOperationException(), "failing"));
+                Trace.Trace.Instance.TraceEvent(TraceEventType.Information, "after");
+                Assert.Equal(new[] { "Start failing", "Stop failing", "Information after" }, listener.Lines.Skip(4));
+                Assert.Null(listener.Activity);
             }
             finally
             {
@@ -94,6 +100,8 @@ namespace QUADATO.Harness.Common.Tests
             server.StartServer();
             server.Dispose();
             Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port).Close());
+            // Trace that arrives after Dispose is dropped, not thrown at the caller.
+            server.WriteLine("after dispose");
         }
 
         [Fact]

@@ -19,6 +19,9 @@ namespace QUADATO.Harness.Common.Tests
         [UvpProperty("len", "Length", "Length of the wire", "UvpTexts")]
         public double Length { get; set; }
 
+        [UvpProperty("lot", "Lot", "Lot of the wire", "UvpTexts")]
+        internal string Lot { get; set; }
+
         [Reportable("Colour", "UvpTexts", ColumnImageName = "RapidConnection")]
         public string Colour { get; set; }
     }
@@ -54,8 +57,9 @@ namespace QUADATO.Harness.Common.Tests
             Assert.True(UvpClassInfo.AddUvpClass(typeof(UvpWire), new UvpClassAttribute("wire", "Wire", "A wire", "UvpTexts")));
             var wire = UvpClassInfo.GetClassByName("wire");
             Assert.Same(wire, UvpClassInfo.GetClassByType(typeof(UvpWire)));
-            var length = Assert.Single(wire.Properties);
-            Assert.Equal("len", length.Name);
+            Assert.Equal(new[] { "len", "lot" }, wire.Properties.Select(p => p.Name).OrderBy(n => n));
+            Assert.Equal(typeof(string), wire.Properties.Single(p => p.Name == "lot").ReturnType);
+            var length = wire.Properties.Single(p => p.Name == "len");
             Assert.Equal(typeof(double), length.ReturnType);
             Assert.Equal("Wire length", length.UiName);
             LRS.Instance.Language = Language.German;
@@ -74,6 +78,9 @@ namespace QUADATO.Harness.Common.Tests
             Assert.True(UvcClassAttribute.IsClassMarked(typeof(UvcCable)));
             Assert.Equal(typeof(UvcCable), UvcClassAttribute.GetTypeByUvcClassAttributeName("cable"));
             Assert.Equal(new[] { "Cores" }, ReflectionUtilities.GetUvcProperties(typeof(UvcCable)));
+            Assert.Equal(typeof(string), ReflectionUtilities.GetEnumeratedType(typeof(IEnumerable<string>)));
+            Assert.IsType<SystemException[]>(GeneralUtilities.ArrayListToTypedArray(new System.Collections.ArrayList { new ArgumentException(), new InvalidOperationException() }));
+            Assert.Empty((object[])GeneralUtilities.ArrayListToTypedArray(new System.Collections.ArrayList()));
             Assert.Equal("Sum", DcAggregationFunctions.Sum.toString());
             Assert.Equal("", DcAggregationFunctions.Unset.toString());
         }

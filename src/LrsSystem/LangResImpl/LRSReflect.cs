@@ -4,6 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Globalization;
 using System.Reflection;
+using System.Linq;
 using System.Text;
 using QUADATO.Harness.Common.Utils;
 
@@ -76,9 +77,9 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
                     sb.Append(subPath);
                     sb.Append(PATH_ITEM_SEP);
                 }
-                // Drops the trailing ';'. With an empty SubPaths list this also removes the last
-                // character of the '[' just added.
-                sb.Remove(sb.Length - PATH_ITEM_SEP.Length, PATH_ITEM_SEP.Length);
+                // Drops the trailing ';', which an empty SubPaths list did not add.
+                if (SubPaths.Any())
+                    sb.Remove(sb.Length - PATH_ITEM_SEP.Length, PATH_ITEM_SEP.Length);
                 sb.Append(PATH_END);
                 sb.Append(RecurseName);
                 return sb.ToString();
@@ -304,6 +305,12 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
                     if (errMessage != null)
                         break;
                     subIndex[m] = subIndexInfo.GetValue(subObj, null);
+                    // An element without an index value, such as an unset Tag, cannot be keyed.
+                    if (subIndex[m] == null)
+                    {
+                        errMessage = "The index value is null.";
+                        break;
+                    }
                 }
                 if (errMessage != null)
                 {

@@ -43,7 +43,8 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
 
         public void MergeWith(Recipe other)
         {
-            Step = other.Step.Union(Step).ToArray();
+            // A recipe without Step elements deserializes with a null array.
+            Step = (other.Step ?? new Step[0]).Union(Step ?? new Step[0]).ToArray();
         }
     }
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "2.0.50727.4016")]

@@ -46,6 +46,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl {
 namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
 {
 	using System.Collections.Generic;
+    using System.Linq;
     using System.Xml;
     using System.Text;
     using System.IO;
@@ -167,7 +168,8 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
 
                 foreach (XmlElement xnsel in _elsNS[ns])
                 {
-                    foreach (XmlElement xel in xnsel)
+                    // Comments and other non-element nodes hold no items.
+                    foreach (XmlElement xel in xnsel.ChildNodes.OfType<XmlElement>())
                     {
                         string id;
                         string type;

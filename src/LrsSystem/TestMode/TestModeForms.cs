@@ -25,7 +25,7 @@ namespace QUADATO.Harness.Common.LrsSystem.TestMode
         {
             _MeasureGraphics = Graphics.FromImage(new Bitmap(20, 20));
             _normal = new Font("Tahoma", 8.25f);
-            _japan = new Font("MS Gothic UI", 9);
+            _japan = new Font("MS UI Gothic", 9);
         }
 
         private float Measure(Language lng, string str)

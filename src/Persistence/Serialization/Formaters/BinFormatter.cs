@@ -7,6 +7,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 	using System.Runtime.Serialization;
 	using System.Runtime.InteropServices;
     using QUADATO.Harness.Common.Exceptions;
+    using QUADATO.Harness.Common.Extensions;
     using QUADATO.Harness.Common.Persistence.Reflection;
 
 
@@ -172,7 +173,8 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 				// Hash and TableHash are special cases for List because attributes and elements need to be handled
 				if (mode == SerializeMode.KeyedList || mode == SerializeMode.MemberTable)
 				{
-					IDictionary keyValuePairs = (IDictionary)objectData;
+					// A member table is written as the dictionary of its members.
+					IDictionary keyValuePairs = (IDictionary)classInfo.GetSerializableData(objectData);
 
 					_binaryWriter.Write(tag);
 					// The entry count is followed by alternating key and value records. An entry
@@ -397,11 +399,11 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
             {
                 // A parent that keeps removed fields resolves the tag through its removed-field
                 // table. The member is then built from the recorded name and type, so old data can
-                // still be consumed.
+                // still be consumed; a tag that is no removed field names a current member.
                 IWithRemovedFieldsGhost ghost = parentInstance as IWithRemovedFieldsGhost;
-                if (ghost != null)
+                RemovedSerializedFieldInfo removedFieldInfo = ghost?.RemovedFieldHandler.RemovedFields.TryGet(name);
+                if (removedFieldInfo != null)
                 {
-                    RemovedSerializedFieldInfo removedFieldInfo = ghost.RemovedFieldHandler.RemovedFields[name];
                     memberInfo = new MemberSerializationInfo(removedFieldInfo.SerializedFieldName, removedFieldInfo.SerializedType);
                 }
                 else 
@@ -559,6 +561,22 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 						}
 
 						return dictionary;
+					}
+
+				case SerializeMode.MemberTable:
+
+					{
+						// The member dictionary written by SaveObject, handed to CreateObject.
+						IDictionary dictionary = new System.Collections.Specialized.ListDictionary();
+
+						int count = _binaryReader.ReadInt32();
+						for (int i = 0; i < count; i++)
+						{
+							object key = GetObject(null, dictionary, out memberName);
+							dictionary[key] = GetObject(null, dictionary, out memberName);
+						}
+
+						return classInfo.CreateObject(dictionary);
 					}
 
 				case SerializeMode.Normal:

@@ -545,9 +545,15 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 					}
 
 				case SerializeMode.KeyedList:
+				case SerializeMode.MemberTable:
 
 					{
-						IDictionary dictionary = (IDictionary)classInfo.CreateInstance();
+						// A keyed list is its own dictionary. A member table is read into the
+						// dictionary of its members that SaveObject wrote, and CreateObject turns
+						// that back into the object; for a keyed list it returns the dictionary.
+						IDictionary dictionary = mode == SerializeMode.KeyedList
+							? (IDictionary)classInfo.CreateInstance()
+							: new System.Collections.Specialized.ListDictionary();
 
                         int count = _binaryReader.ReadInt32();
 						for (int i = 0; i < count; i++)
@@ -558,22 +564,6 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 							object key = GetObject(null, dictionary, out memberName);
 							object value = GetObject(null, dictionary, out memberName);
 							dictionary[key] = value;
-						}
-
-						return dictionary;
-					}
-
-				case SerializeMode.MemberTable:
-
-					{
-						// The member dictionary written by SaveObject, handed to CreateObject.
-						IDictionary dictionary = new System.Collections.Specialized.ListDictionary();
-
-						int count = _binaryReader.ReadInt32();
-						for (int i = 0; i < count; i++)
-						{
-							object key = GetObject(null, dictionary, out memberName);
-							dictionary[key] = GetObject(null, dictionary, out memberName);
 						}
 
 						return classInfo.CreateObject(dictionary);

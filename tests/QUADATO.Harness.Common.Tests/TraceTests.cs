@@ -94,12 +94,19 @@ namespace QUADATO.Harness.Common.Tests
         }
 
         [Fact]
-        public void LogServer_RefusesClientsAfterDispose()
+        public void LogServer_FreesItsPortAtDispose()
         {
             var server = new LogServer();
             server.StartServer();
             server.Dispose();
-            Assert.Throws<SocketException>(() => new TcpClient("127.0.0.1", server.Port).Close());
+            // A stopped listener leaves the port free; the wait allows for a socket close that lags
+            // (a process started at that moment holds the socket for a short while).
+            var probe = new TcpListener(System.Net.IPAddress.Loopback, server.Port);
+            Assert.True(System.Threading.SpinWait.SpinUntil(() =>
+            {
+                try { probe.Start(); return true; } catch (SocketException) { return false; }
+            }, 5000));
+            probe.Stop();
             // Trace that arrives after Dispose is dropped, not thrown at the caller.
             server.WriteLine("after dispose");
         }

@@ -206,20 +206,10 @@ namespace QUADATO.Harness.Common.Tests
             }
         }
 
-        /// <summary>
-        /// A list enumerated through a snapshot, so its items may be set while it is walked.
-        /// </summary>
-        internal class TextList : System.Collections.Generic.IEnumerable<string>
-        {
-            private readonly string[] _items = { "x", "a", "bb" };
-            public string this[int index] { get => _items[index]; set => _items[index] = value; }
-            public System.Collections.Generic.IEnumerator<string> GetEnumerator() => ((System.Collections.Generic.IEnumerable<string>)_items.ToArray()).GetEnumerator();
-            System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
-        }
-
         internal class LinesControl : Control
         {
-            public TextList Lines { get; } = new TextList();
+            public System.Collections.ObjectModel.Collection<string> Lines { get; } =
+                new System.Collections.ObjectModel.Collection<string> { "x", "a", "bb" };
         }
 
         internal class LinesForm : TranslatedForm

@@ -291,7 +291,8 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
             }
 
             int k = 0;
-            foreach (object subObj in (IEnumerable)ri.ValueObject)
+            // A snapshot is walked, because setting an item through the indexer changes the list.
+            foreach (object subObj in ((IEnumerable)ri.ValueObject).Cast<object>().ToArray())
             {
                 // Each element's key is the tuple of the named index properties' values, used
                 // later with the Item indexer of matching types.

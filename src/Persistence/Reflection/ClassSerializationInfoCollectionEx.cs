@@ -46,19 +46,19 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
 
             if (type.GetInterface("ITuple") != null)
             {
-                var baseClassWithValueTupleParameterDocumentation = type;
+                var tupleBaseType = type;
 
                 // Finds the topmost tuple type in the base chain, the same way CreateObject does.
                 // CreateObject later looks that type up, so it is registered here.
-                while (baseClassWithValueTupleParameterDocumentation.BaseType != null
-                    && baseClassWithValueTupleParameterDocumentation.BaseType.GetInterface("ITuple") != null)
+                while (tupleBaseType.BaseType != null
+                    && tupleBaseType.BaseType.GetInterface("ITuple") != null)
                 {
-                    baseClassWithValueTupleParameterDocumentation = baseClassWithValueTupleParameterDocumentation.BaseType;
+                    tupleBaseType = tupleBaseType.BaseType;
                 }
 
-                if (baseClassWithValueTupleParameterDocumentation != type) // Inherited tuple, expect non-generic
+                if (tupleBaseType != type) // Inherited tuple, expect non-generic
                 {
-                    RegisterTypeIfNeeded(baseClassWithValueTupleParameterDocumentation);
+                    RegisterTypeIfNeeded(tupleBaseType);
                 }
 
                 // Every ITuple type gets tuple-mode info, whatever its attribute says.
@@ -133,24 +133,24 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
             if (_serializeType == SerializeType.Tuple)
             {
                 // Search for base class that has value tuple as base class. That is the object we are serializing.
-                Type baseClassWithValueTupleParameterDocumentation = _targetType;
+                Type tupleBaseType = _targetType;
                 // Walk up while the base type still implements ITuple, so this ends on the topmost
                 // tuple type in the chain. A type whose base is not a tuple stays as _targetType.
-                while (baseClassWithValueTupleParameterDocumentation.BaseType != null
-                    && baseClassWithValueTupleParameterDocumentation.BaseType.GetInterface("ITuple") != null)
+                while (tupleBaseType.BaseType != null
+                    && tupleBaseType.BaseType.GetInterface("ITuple") != null)
                 {
-                    baseClassWithValueTupleParameterDocumentation = baseClassWithValueTupleParameterDocumentation.BaseType;
+                    tupleBaseType = tupleBaseType.BaseType;
                 }
 
-                if (baseClassWithValueTupleParameterDocumentation == _targetType) // Target tuple is from object
+                if (tupleBaseType == _targetType) // Target tuple is from object
                 {
                     var serializedObj = (IDictionary)data;
                     // Item types are added only when the data does not already carry them. For a
                     // generic tuple such as Tuple<int, string> this adds [int, string] in argument
                     // order.
-                    if (!serializedObj.Contains("orderedItemsTypes") && genericParameters != null)
+                    if (!serializedObj.Contains(TupleFactory.ORDERED_ITEMS_TYPES_KEY) && genericParameters != null)
                     {
-                        serializedObj.Add("orderedItemsTypes", genericParameters.Select(info => info.TargetType).ToList());
+                        serializedObj.Add(TupleFactory.ORDERED_ITEMS_TYPES_KEY, genericParameters.Select(info => info.TargetType).ToList());
                     }
 
                     return _objectFactory.CreateObject(serializedObj);
@@ -158,14 +158,14 @@ namespace QUADATO.Harness.Common.Persistence.Reflection
                 else
                 {
                     // Use tuple information from base class (because inherited delegate is lost)
-                    var classInfo = ClassSerializationInfoCollection.Instance.GetClassInfo(baseClassWithValueTupleParameterDocumentation) as ClassSerializationInfoEx;
+                    var classInfo = ClassSerializationInfoCollection.Instance.GetClassInfo(tupleBaseType) as ClassSerializationInfoEx;
                     var serializedObj = (IDictionary)data;
 
                     // The derived type's own arguments say nothing of the tuple items, so the item
                     // types come from the base tuple's info.
-                    if (!serializedObj.Contains("orderedItemsTypes") && classInfo.GenericParameters.Any())
+                    if (!serializedObj.Contains(TupleFactory.ORDERED_ITEMS_TYPES_KEY) && classInfo.GenericParameters.Any())
                     {
-                        serializedObj.Add("orderedItemsTypes", classInfo.GenericParameters.Select(info => info.TargetType).ToList());
+                        serializedObj.Add(TupleFactory.ORDERED_ITEMS_TYPES_KEY, classInfo.GenericParameters.Select(info => info.TargetType).ToList());
                     }
 
                     var obj = _objectFactory.CreateObject(serializedObj);

@@ -10,7 +10,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization
         {
             if (source == null)
                 return null;
-            var result = null as string;
+            string result = null;
             var serializedInstance = Serialize(source);
             if (serializedInstance != null)
                 result = Convert.ToBase64String(serializedInstance);

@@ -56,12 +56,8 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 		{
 			_binaryReader = reader;
 
-			#pragma warning disable 0219
-			string memberName;
-			#pragma warning restore 0219
-
 			// The top-level value has no parent, so its class is found from the tag alone.
-			return GetObject(null, null, out memberName);
+			return GetObject(null, null, out _);
 		}
 
 		/// <summary>
@@ -101,9 +97,8 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 
 			// see if its a special case which is not "normal"
 			SerializeMode mode = classInfo.SerializationMode;
-			string tag = null;
             // adding type qualification to tag name
-            tag = classInfo.GetTagName(info, obj);
+			string tag = classInfo.GetTagName(info, obj);
 			object objectData = obj;
 
 			// the part of serialization relevant to normal classes
@@ -386,7 +381,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
             #region derived fields
 		    // A "qualifier:name" tag carries the derived type qualifier. The part before the colon
 		    // is used as the namespace for the class lookup.
-		    int idx = name.IndexOf(':');
+		    int idx = name.IndexOf(ClassSerializationInfo._typeDelimiter);
             if (idx != -1)
             {
                 xmlns = name.Substring(0, idx);
@@ -530,10 +525,10 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters
 						// throws.
 						try
 						{
-							byte* arrAdrr = (byte*)arrayHandle.AddrOfPinnedObject();
+							byte* arrayBytes = (byte*)arrayHandle.AddrOfPinnedObject();
 							for (long i = 0; i < byteLength; i++)
 							{
-								arrAdrr[i] = _binaryReader.ReadByte();
+								arrayBytes[i] = _binaryReader.ReadByte();
 							}
 						}
 						finally

@@ -64,11 +64,11 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
             // The pattern matches the allowed characters, so removing them leaves only the
             // disallowed ones. The loop below then strips each of those from the full name. For
             // example, the backtick in "List`1" is dropped, giving "List1".
-            String onlyValidCharacters = Regex.Replace(name, @"(([A-Z]|_|[a-z]|[0-9]|-|\.))", String.Empty);
+            String invalidCharacters = Regex.Replace(name, @"(([A-Z]|_|[a-z]|[0-9]|-|\.))", String.Empty);
 
-            for (int i = 0; i < onlyValidCharacters.Length; i++)
+            for (int i = 0; i < invalidCharacters.Length; i++)
             {
-                var @char = onlyValidCharacters[i];
+                var @char = invalidCharacters[i];
                 name = name.Replace(@char.ToString(), String.Empty);
             }
 
@@ -108,7 +108,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
         protected override object GetObject(ClassSerializationInfo parentInfo, out string name, out string keyID)
         {
             keyID = null;
-            string subTypeName = null;
+            string childKeyID = null;
 
             ClassSerializationInfo classInfo = null;
             MemberSerializationInfo memberInfo = null;
@@ -254,8 +254,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                     tmp = xr.Value;
                                 }
                                 xr.Read();
-                                object obj = classInfo.CreateObject(tmp);
-                                return obj;
+                                return classInfo.CreateObject(tmp);
                             }
 
                         // A custom-serializable list is bracketed by BeforeDeserialize and
@@ -289,7 +288,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                         }
                                         // The key ID returned for each child is not used. Items
                                         // are added in document order.
-                                        object obj = GetObject(classInfo, out stringMemberName, out subTypeName);
+                                        object obj = GetObject(classInfo, out stringMemberName, out childKeyID);
                                         list.Add(obj);
 
                                         // jumps to the next node
@@ -348,11 +347,11 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                     while (ReadToData(false) == XmlNodeType.Element)
                                     {
                                         // read the child
-                                        object obj = GetObject(classInfo, out stringMemberName, out subTypeName);
+                                        object obj = GetObject(classInfo, out stringMemberName, out childKeyID);
                                         list.Add(obj);
                                     }
                                 }
-                                dict.Add("orderedList", list);
+                                dict.Add(TupleFactory.ORDERED_ITEMS_KEY, list);
                                 return classInfo.CreateObject(dict);
                             }
 
@@ -370,7 +369,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                     {
                                         if (xr.LocalName != defaultListKeyAttrib && xr.LocalName != DERIVED_TYPE_ATTRIBUTE_NAME)
                                         {
-                                            object obj = GetObject(classInfo, out stringMemberName, out subTypeName);
+                                            object obj = GetObject(classInfo, out stringMemberName, out childKeyID);
                                             // The indexer is used, so a member that appears both
                                             // as an attribute and as an element ends up with the
                                             // element's value.
@@ -385,7 +384,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                     while (ReadToData(false) == XmlNodeType.Element)
                                     {
                                         // Read the child
-                                        object obj = GetObject(classInfo, out stringMemberName, out subTypeName);
+                                        object obj = GetObject(classInfo, out stringMemberName, out childKeyID);
                                         // Add it to the hash
                                         dictionary[stringMemberName] = obj;
                                     }
@@ -413,7 +412,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                     {
                                         if (xr.LocalName != defaultListKeyAttrib && xr.LocalName != DERIVED_TYPE_ATTRIBUTE_NAME)
                                         {
-                                            object value = GetObject(classInfo, out stringMemberName, out subTypeName);
+                                            object value = GetObject(classInfo, out stringMemberName, out childKeyID);
                                             classInfo.SetMemberValue(obj, stringMemberName, value, true);
                                         }
                                     }
@@ -425,7 +424,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                                     while (ReadToData(false) == XmlNodeType.Element)
                                     {
                                         // read the next node
-                                        object value = GetObject(classInfo, out stringMemberName, out subTypeName);
+                                        object value = GetObject(classInfo, out stringMemberName, out childKeyID);
                                         classInfo.SetMemberValue(obj, stringMemberName, value, true);
                                     }
                                 }
@@ -446,9 +445,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
 
                     if (smode == SerializeMode.Text)
                     {
-                        string value = xr.Value;
-                        object obj = classInfo.CreateObject(value);
-                        return obj;
+                        return classInfo.CreateObject(xr.Value);
                     }
 
                     Errors.InvalidResource("Encountered unparsable XML attribute '{0}' of class {1}, Type {2} is registered, but not for parsing."
@@ -487,7 +484,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                 // kept. A null attribute is omitted entirely.
                 if (info == null || !info.XmlAttribute)
                 {
-                    xw.WriteStartElement("NullValue_");
+                    xw.WriteStartElement(NULL_VALUE_TAG_NAME);
                     xw.WriteEndElement();
                 }
                 return;
@@ -611,7 +608,6 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                     // KeyedList branch reads them back in pairs.
                     if (mode == SerializeMode.KeyedList)
                     {
-                        TupleFactory tf = new TupleFactory();
                         foreach (DictionaryEntry item in keyValuePairs)
                         {
                             // Always serialized as element
@@ -692,7 +688,7 @@ namespace QUADATO.Harness.Common.Persistence.Serialization.Formaters {
                 {
                     // Expects the serializable data to be a dictionary holding the item list under
                     // "orderedList", as built by GetObject's Tuple branch.
-                    IList orderedList = (IList)((IDictionary)objectData)["orderedList"];
+                    IList orderedList = (IList)((IDictionary)objectData)[TupleFactory.ORDERED_ITEMS_KEY];
                     WriteStartElement(tag, xmlns);
                     if (listKeyValue != null)
                     {

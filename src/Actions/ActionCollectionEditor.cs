@@ -17,8 +17,7 @@ namespace QUADATO.Harness.Common.Actions
 		protected override object SetItems(object editValue, object[] value)
 		{
 			ActionCollection coll = (ActionCollection)editValue;
-			object res;
-			res = base.SetItems(editValue, value);
+			object res = base.SetItems(editValue, value);
 			foreach(Action act in value)
 			{
 				act._provider = coll.Provider;

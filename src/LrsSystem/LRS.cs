@@ -977,7 +977,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 				// The control path starts at the form class name unless ControlClass overrides it;
 				// nested controls append their names separated by dots.
 				string path = rs.ControlClass.IsNullOrEmpty() ? rs.Parent.GetType().Name : rs.ControlClass;
-				List<Component> libab = new List<Component>();
+				List<Component> extenderProviders = new List<Component>();
 				LRSOption lrsable;
 				foreach (Component c in rs.GetAllComponents())
 				{
@@ -987,7 +987,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 						// Tooltips are only collected here; they are applied per control later,
 						// because a tooltip text belongs to each control it is set on.
 						if (c is ToolTip)
-							libab.Add(c);
+							extenderProviders.Add(c);
 						else if (c is HelpProvider)
 							LoadHelp(c as HelpProvider, path, rs.Namespace);
 						else if (c is ContextMenuStrip)
@@ -1007,7 +1007,7 @@ namespace QUADATO.Harness.Common.LrsSystem
 					}
 				}
 
-				LoadControl(rs, rs.Parent, path, ns, libab);
+				LoadControl(rs, rs.Parent, path, ns, extenderProviders);
 			}
 			finally
 			{

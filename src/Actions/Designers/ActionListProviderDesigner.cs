@@ -42,9 +42,9 @@ namespace QUADATO.Harness.Common.Actions.Designers
         /// </summary>
         public void AddNewAction()
         {
-            var tag = new Action();
-            ((ActionListProvider)Component).Actions.Add(tag);
-            Component.Site.Container.Add(tag);
+            var action = new Action();
+            ((ActionListProvider)Component).Actions.Add(action);
+            Component.Site.Container.Add(action);
         }
     }
 

@@ -139,7 +139,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
         {
             rid = prop = null;
 
-            Int32 i = id.IndexOf('#');
+            Int32 i = id.IndexOf(LRS.PROPERTY_DELIM);
             if (i == -1)
             {
                 rid = id;
@@ -159,32 +159,31 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
             if (!Directory.Exists(_solpath))
                 Directory.CreateDirectory(_solpath);
 
-            XmlWriter xr;
-            XmlWriterSettings xrsettings;
-            xrsettings = new XmlWriterSettings();
-            xrsettings.Encoding = Encoding.UTF8;
-            xrsettings.Indent = true;
-            Dictionary<String, LRSNamespaceItem> xnlre = null;
+            XmlWriter writer;
+            XmlWriterSettings settings;
+            settings = new XmlWriterSettings();
+            settings.Encoding = Encoding.UTF8;
+            settings.Indent = true;
             // The indexer throws if the current language has no entry, so the null check below
             // only covers a null value stored under that key.
-            xnlre = items[Singleton<LRS>.Instance.Language];   // only be debug, so you save only one language
-            if (xnlre == null)
+            Dictionary<String, LRSNamespaceItem> namespaceItems = items[Singleton<LRS>.Instance.Language];   // only be debug, so you save only one language
+            if (namespaceItems == null)
                 return;
 
             // Foreach namespace save it
-            foreach (KeyValuePair<String, LRSNamespaceItem> xnl in xnlre)
+            foreach (KeyValuePair<String, LRSNamespaceItem> namespaceItem in namespaceItems)
             {
-                if (xnl.Value.Count == 0) continue;   // nothing to do
+                if (namespaceItem.Value.Count == 0) continue;   // nothing to do
 
                 // Namespace filename
                 String filename;
-                if (!_nsfiles.TryGetValue(xnl.Key, out filename))
-                    filename = Path.Combine(_solpath, xnl.Key + ".xml");
+                if (!_nsfiles.TryGetValue(namespaceItem.Key, out filename))
+                    filename = Path.Combine(_solpath, namespaceItem.Key + ".xml");
 
                 // Tests the path
                 try
                 {
-                    xr = XmlWriter.Create(filename, xrsettings);
+                    writer = XmlWriter.Create(filename, settings);
                 }
                 catch (System.Exception)
                 {
@@ -193,29 +192,29 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
                     continue;
                 }
 
-                xr.WriteStartDocument();
+                writer.WriteStartDocument();
 
                 // root element
-                xr.WriteStartElement("LRS");
+                writer.WriteStartElement("LRS");
 
                 // For every ID
-                foreach (LRSItem lr in xnl.Value.Values)
+                foreach (LRSItem lr in namespaceItem.Value.Values)
                 {
                     string value;
                     // Primary value is empty
-                    if (!TestEmpty(lr.ID, xnl.Key, null, items))
+                    if (!TestEmpty(lr.ID, namespaceItem.Key, null, items))
                     {
-                        xr.WriteStartElement("item");
-                        xr.WriteElementString("ID", lr.ID);
+                        writer.WriteStartElement("item");
+                        writer.WriteElementString("ID", lr.ID);
                         foreach (Language l in Enum.GetValues(typeof(Language)))
                         {
-                            value = GetValueAt(l, xnl.Key, lr.ID, null, items);
+                            value = GetValueAt(l, namespaceItem.Key, lr.ID, null, items);
                             // The default language is never written as an element.
                             if (l != default(Language) && !String.IsNullOrEmpty(value))
-                                xr.WriteElementString(LRS.LangToSymbol(l), value);
+                                writer.WriteElementString(LRS.LangToSymbol(l), value);
                         }
 
-                        xr.WriteEndElement();
+                        writer.WriteEndElement();
                     }
 
                     // For every variant
@@ -225,27 +224,27 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
                         {
                             // Checks if there is any real data here
                             if (
-                                TestEmpty(lr.ID, xnl.Key, prop, items))
+                                TestEmpty(lr.ID, namespaceItem.Key, prop, items))
                                 continue;
 
                             // Write an element
-                            xr.WriteStartElement("item");
+                            writer.WriteStartElement("item");
                             // Variant rows use the same "ID#prop" form that GetRealID splits on
                             // load.
-                            xr.WriteElementString("ID", lr.ID + "#" + prop);
+                            writer.WriteElementString("ID", lr.ID + LRS.PROPERTY_DELIM + prop);
                             foreach (Language l in Enum.GetValues(typeof(Language)))
                             {
-                                value = GetValueAt(l, xnl.Key, lr.ID, prop, items);
+                                value = GetValueAt(l, namespaceItem.Key, lr.ID, prop, items);
                                 if (l != default(Language) && !String.IsNullOrEmpty(value))
-                                    xr.WriteElementString(LRS.LangToSymbol(l), value);
+                                    writer.WriteElementString(LRS.LangToSymbol(l), value);
                             }
-                            xr.WriteEndElement();
+                            writer.WriteEndElement();
                         }
                     }
                 }
-                xr.WriteEndElement();
-                xr.Close();
-                xr = null;
+                writer.WriteEndElement();
+                writer.Close();
+                writer = null;
             }
         }
 

@@ -457,7 +457,7 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
             {
                 string objStr = ((IConvertible)ri.ValueObject).ToString(CultureInfo.InvariantCulture);
                 if (!skipEmpty || !string.IsNullOrEmpty(objStr))
-                    item.SetValue(path, (ri.ValueObject is string ? "@" : "") + objStr, false);
+                    item.SetValue(path, (ri.ValueObject is string ? LRS.SAVEMODE_PREFIX : "") + objStr, false);
             }
 
             string itemValue = item.GetValue(path);
@@ -469,9 +469,9 @@ namespace QUADATO.Harness.Common.LrsSystem.LangResImpl
             {
                 // A string with no translation is shown with a '#' prefix to flag it; the prefix
                 // is not added twice.
-                if (!skipEmpty && (ri.ValueObject is string) && !((string)ri.ValueObject).StartsWith("#"))
+                if (!skipEmpty && (ri.ValueObject is string) && !((string)ri.ValueObject).StartsWith(LRS.NOTFOUND))
                 {
-                    return "#" + (string)ri.ValueObject;
+                    return LRS.NOTFOUND + (string)ri.ValueObject;
                 }
             }
             return null;

@@ -61,7 +61,7 @@ namespace QUADATO.Harness.Common.LrsSystem.TestMode
                         string MaxString = "";
                         // Starts below zero so the first match always wins, even when it measures
                         // zero wide.
-                        float MaxMesaure = -1;
+                        float MaxMeasure = -1;
 
                         string id = lix.ID;
                         foreach (Language l in LRS.Languages)
@@ -76,10 +76,10 @@ namespace QUADATO.Harness.Common.LrsSystem.TestMode
                                 float m = Measure(l, v);
                                 // Strict comparison: on equal widths the earlier language in
                                 // LRS.Languages is kept.
-                                if (m > MaxMesaure)
+                                if (m > MaxMeasure)
                                 {
                                     MaxString = v;
-                                    MaxMesaure = m;
+                                    MaxMeasure = m;
                                 }
 
                             }
@@ -116,7 +116,7 @@ namespace QUADATO.Harness.Common.LrsSystem.TestMode
                 case eTestMode.Longest:
                     {
                         string MaxString = "";
-                        float MaxMesaure = -1;
+                        float MaxMeasure = -1;
 
                         foreach (Language l in LRS.Languages)
                         {
@@ -126,10 +126,10 @@ namespace QUADATO.Harness.Common.LrsSystem.TestMode
                                 v = string.IsNullOrEmpty(v) ? defaultvalue : v;
 
                                 float m = Measure(l, v);
-                                if (m > MaxMesaure)
+                                if (m > MaxMeasure)
                                 {
                                     MaxString = v;
-                                    MaxMesaure = m;
+                                    MaxMeasure = m;
                                 }
 
                             }

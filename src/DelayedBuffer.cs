@@ -40,7 +40,7 @@ namespace QUADATO.Harness.Common
 		{
 			_timer?.Dispose();
 		}
-		public void Enque(T item)
+		public void Enqueue(T item)
 		{
 			Lock();
 			_items.Enqueue(item);
@@ -88,7 +88,7 @@ namespace QUADATO.Harness.Common
 			var events = new TickEventArgs(_items);
 			_items.Clear();
 			Unlock();
-			// An empty batch leaves the timer stopped, so the next Enque sends immediately.
+			// An empty batch leaves the timer stopped, so the next Enqueue sends immediately.
 			if (events.IsEmpty)
 			{
 				return;

@@ -57,7 +57,7 @@ namespace QUADATO.Harness.Common
 			{
 				Port++;
 				listener = StartTcpListener(Port);
-			} while (listener is null && Port < 32767);
+			} while (listener is null && Port < short.MaxValue);
 			return listener;
 		}
 		private async void ClientAcceptLoop()

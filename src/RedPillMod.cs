@@ -228,7 +228,7 @@ namespace QUADATO.Harness.Common
 	/// </summary>
 	public class TestAutomation
 	{
-		private const string AutoCheck = "/TestAutomation";
+		private const string TestAutomationArg = "/TestAutomation";
 		public static bool NoLibraryConnection { get; set; }
 		public static string[] ParseArgs(IEnumerable<string> appArgs)
 		{
@@ -239,7 +239,7 @@ namespace QUADATO.Harness.Common
 			foreach (var arg in args.EmptyIfNull())
 			{
 				// The flag is only ever set to true here, and no switch clears it.
-				if (arg.Equals(AutoCheck, StringComparison.InvariantCultureIgnoreCase))
+				if (arg.Equals(TestAutomationArg, StringComparison.InvariantCultureIgnoreCase))
 				{
 					NoLibraryConnection = true;
 				}

@@ -44,13 +44,13 @@ namespace QUADATO.Harness.Common.Asynchronous
         {
             try
             {
-                this.asyncResult = this.asyncExecution.Begin(asyncCallback =>
+                this.asyncResult = this.asyncExecution.Begin(completedResult =>
                 {
                     object resultCall = null;
 
                     try
                     {
-                        resultCall = this.asyncExecution.End(asyncCallback);
+                        resultCall = this.asyncExecution.End(completedResult);
                         // result is assigned before Hide is marshalled, so it is set by the time
                         // ShowDialog returns.
                         this.result = () => resultCall;

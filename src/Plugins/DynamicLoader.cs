@@ -33,7 +33,7 @@ namespace QUADATO.Harness.Common.Plugins
             // Only the top folder is searched. Each file is loaded lazily when the sequence is
             // enumerated.
             return IOTools.GetDirFiles(directory, fileFilter, false)
-                .SelectMany<string, Pair<T, string>>(file => ((IEnumerable<T>)DynamicLoader.GetPlugins<T>(file))
+                .SelectMany<string, Pair<T, string>>(file => DynamicLoader.GetPlugins<T>(file)
                 .Select(plugin => new Pair<T, string>(plugin, file)));
         }
 
@@ -46,7 +46,7 @@ namespace QUADATO.Harness.Common.Plugins
             where T : class
         {
             return IOTools.GetDirFiles(directory, fileFilter, false)
-                .SelectMany<string, Pair<System.Type, string>>(file => ((IEnumerable<System.Type>)DynamicLoader.GetTypes<T>(file))
+                .SelectMany<string, Pair<System.Type, string>>(file => DynamicLoader.GetTypes<T>(file)
                 .Select(type => new Pair<System.Type, string>(type, file)));
         }
         public static IEnumerable<System.Type> GetTypes<T>(string assemblyPath) where T : class

@@ -165,11 +165,11 @@ namespace QUADATO.Harness.Common.Extensions
                 idBuilder.Append("Name: '{0}'".FormatMe(named.Name));
             }
 
-            var identifiableG = subject as IIDentifiable;
-            if (identifiableG != null)
+            var identifiable = subject as IIDentifiable;
+            if (identifiable != null)
             {
                 idBuilder.Append("\t");
-                idBuilder.Append("ID: '{0}'".FormatMe(identifiableG.ID));
+                idBuilder.Append("ID: '{0}'".FormatMe(identifiable.ID));
             }
 
             var identifiableGuid = subject as IIdentifiableG;

@@ -306,8 +306,7 @@ namespace QUADATO.Harness.Common.Extensions
 
         public static string FirstNonEmptyString(params string[] stringParams)
         {
-            var stringArray = stringParams;
-            return stringArray.FirstOrDefault(x => !string.IsNullOrEmpty(x));
+            return stringParams.FirstOrDefault(x => !string.IsNullOrEmpty(x));
         }
 
         /// <summary>

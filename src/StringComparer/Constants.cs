@@ -52,7 +52,7 @@ namespace QUADATO.Harness.Common.StringComparer
 		{
 			get
 			{
-				return soenUSCulture;
+				return _enUSCulture;
 			}
 		}
 
@@ -68,6 +68,6 @@ namespace QUADATO.Harness.Common.StringComparer
 		/// <summary>
 		/// Fixed en-US culture for parsing that must not depend on the user's settings.
 		/// </summary>
-		private static CultureInfo soenUSCulture = CultureInfo.GetCultureInfo("en-US");
+		private static CultureInfo _enUSCulture = CultureInfo.GetCultureInfo("en-US");
 	}
 }

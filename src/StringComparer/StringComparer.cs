@@ -315,7 +315,6 @@ namespace QUADATO.Harness.Common.StringComparer
         public static IEnumerable<string> SortDateTime(IEnumerable<String> Source, CultureInfo Culture)
         {
             #region Componentes para ordenação
-            var loComp = new StringDateTimeComparer(Culture);
             var loNscComp = new NumberSequenceComparer();
             #endregion
             return Sort(Source,
@@ -417,7 +416,6 @@ namespace QUADATO.Harness.Common.StringComparer
             var loCompleteList = new List<KeyValuePair<String, NumberTextString>>();
             #region Componentes para ordenação
             var loFact = new NumberTextString.NumberTextStringFactory(Separators);
-            var _ = new StringNumTxtComparer();
             #endregion
             #region parallel processing
             if (Multithread)

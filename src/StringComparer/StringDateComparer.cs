@@ -28,8 +28,8 @@ namespace QUADATO.Harness.Common.StringComparer
         static StringDateComparer()
         {
             _StatRegexNumber = new Regex(@"[0-9]+", RegexOptions.Compiled);
-            _StatRegexDates = new Dictionary<String, Regex>(); ;
-            _BackupRegexDates = new Dictionary<String, Regex>(); ;
+            _StatRegexDates = new Dictionary<String, Regex>();
+            _BackupRegexDates = new Dictionary<String, Regex>();
             _StatYmdOrders = new Dictionary<String, DateFormatOrder>();
         }
 

@@ -1,3 +1,0 @@
-namespace QUADATO.Harness.Common.StringComparer
-{
-}

@@ -24,8 +24,7 @@ namespace QUADATO.Harness.Common.Utils
                 baseName = match.Groups[1].Value;
             }
 
-            var nextNum = startNum;
-            nextNum = CreateNewGenerateStep(nextNum, startNum, 1, ref baseName, names);
+            var nextNum = CreateNewGenerateStep(startNum, startNum, 1, ref baseName, names);
             return string.Format("{0}({1})", baseName, nextNum);
         }
 

@@ -146,18 +146,18 @@ namespace QUADATO.Harness.Common.Uvp
 
             // A non-empty localized entry under the enum member's name wins. The switch below is
             // reached only when none is found, and it uses the English name as the fallback.
-            var alias = Singleton<LRS>.Instance["Core", Name, string.Empty];
+            var alias = Singleton<LRS>.Instance[LRS.NamespaceCore, Name, string.Empty];
             if (!string.IsNullOrEmpty(alias))
                 return alias;
 
             switch (AggregationFunction)
             {
-                case DcAggregationFunctions.All:    return Singleton<LRS>.Instance["Core", "All",      "All"];
-                case DcAggregationFunctions.Avg:    return Singleton<LRS>.Instance["Core", "Avg",      "Avg"];
-                case DcAggregationFunctions.Count:  return Singleton<LRS>.Instance["Core", "Count",    "Count"];
-                case DcAggregationFunctions.Max:    return Singleton<LRS>.Instance["Core", "Max",      "Max"];
-                case DcAggregationFunctions.Min:    return Singleton<LRS>.Instance["Core", "Min",      "Min"];
-                case DcAggregationFunctions.Sum:    return Singleton<LRS>.Instance["Core", "Sum",      "Sum"];
+                case DcAggregationFunctions.All:    return Singleton<LRS>.Instance[LRS.NamespaceCore, "All",      "All"];
+                case DcAggregationFunctions.Avg:    return Singleton<LRS>.Instance[LRS.NamespaceCore, "Avg",      "Avg"];
+                case DcAggregationFunctions.Count:  return Singleton<LRS>.Instance[LRS.NamespaceCore, "Count",    "Count"];
+                case DcAggregationFunctions.Max:    return Singleton<LRS>.Instance[LRS.NamespaceCore, "Max",      "Max"];
+                case DcAggregationFunctions.Min:    return Singleton<LRS>.Instance[LRS.NamespaceCore, "Min",      "Min"];
+                case DcAggregationFunctions.Sum:    return Singleton<LRS>.Instance[LRS.NamespaceCore, "Sum",      "Sum"];
                 default: return string.Empty;
             }
         }

@@ -213,7 +213,7 @@ namespace QUADATO.Harness.Common.Uvp
 
 				return propReturnList;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				return null;
 			}
@@ -256,7 +256,7 @@ namespace QUADATO.Harness.Common.Uvp
                 var result = allProps.Where(pInfo => PropertyGetCustomAttribute(pInfo, typeof(UvcPropertyAttribute)) != null);
                 return result.Select(pInfo => pInfo.Name).ToList();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 return null;
             }
@@ -313,7 +313,7 @@ namespace QUADATO.Harness.Common.Uvp
 
                 return true;
             }
-            catch (Exception exc)
+            catch (Exception)
             {
                 return false;
             }

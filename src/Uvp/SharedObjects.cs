@@ -57,12 +57,11 @@ namespace QUADATO.Harness.Common.Uvp
             // Add to AggregationFunctionsDictionary
             DcAggregationFunctionsNames = new Dictionary<DcAggregationFunctions, string>();
 
-            Type DcAggregFunctionsEnumType = typeof (DcAggregationFunctions);
             // Enum.GetValues returns aliases with the same numeric value more than once, so Add
             // would throw on duplicates and break type initialization.
             foreach (DcAggregationFunctions dcAggregationFunction in Enum.GetValues(typeof(DcAggregationFunctions)))
             {
-                DcAggregationFunctionsNames.Add(dcAggregationFunction, Enum.GetName(DcAggregFunctionsEnumType, dcAggregationFunction));
+                DcAggregationFunctionsNames.Add(dcAggregationFunction, Enum.GetName(DcAggregationFunctionsType, dcAggregationFunction));
             }
         }
 

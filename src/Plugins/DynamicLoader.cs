@@ -23,8 +23,8 @@ namespace QUADATO.Harness.Common.Plugins
         {
             // Scans both the old and the current file naming patterns. A file matching both would
             // be loaded twice.
-            return GetPluginsFromDirectory<T>(directory, @"plg*.dll")
-                .Concat(GetPluginsFromDirectory<T>(directory, @"QUADATO.Harness.*.dll"));
+            return GetPluginsFromDirectory<T>(directory, Reflection.Constants.PluginPathFilter)
+                .Concat(GetPluginsFromDirectory<T>(directory, Reflection.Constants.HarnessPathFilter));
         }
 
         public static IEnumerable<Pair<T, string>> GetPluginsFromDirectory<T>(string directory, string fileFilter)
